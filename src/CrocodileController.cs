@@ -1,0 +1,37 @@
+using UnityEngine;
+
+public class CrocodileController : MonoBehaviour {
+
+	public Animator anim;
+	private int counter = 100;
+	// Use this for initialization
+	void Start () 
+	{
+		
+	}
+	
+	// Update is called once per frame
+	void Update () 
+	{
+		// Counts 100 frames, then holds "move" for about 2 s.
+		if (counter <= 0)
+		{
+			anim.SetBool ("move", true);
+			this.Invoke ("Continue", 2);
+		}
+
+		else
+		{
+			counter--;
+		}
+
+
+
+	}
+
+	void Continue ()
+	{
+		anim.SetBool ("move", false);
+		counter = 100;
+	}
+}
