@@ -1,0 +1,93 @@
+// The player's scene table, standing in for the Unity scenes, which are not here: one entry a scene
+// name that the game loads, creating the objects and components that the code reaches with the
+// inspector values it needs. Every other field is filled by one shared helper with a blank placeholder.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using UnityEngine.UI;
+using Object = UnityEngine.Object;
+
+namespace GamePlayer
+{
+    public static partial class SceneTable
+    {
+        static readonly Dictionary<string, Action> entries = new Dictionary<string, Action>
+        {
+            ["LoadingScene"] = LoadingScene,
+        };
+
+        public static Action Find(string name) =>
+            entries.TryGetValue(name, out Action build) ? () => { build(); FillBlanks(); } : null;
+
+        static void LoadingScene()
+        {
+            Make<SceneLoader>("Loader");
+        }
+
+        // ---- helpers shared by the entries ----
+
+        /// <summary>A new scene object with a component of the given type.</summary>
+        static T Make<T>(string name, Transform parent = null) where T : Component => Add<T>(Child(name, parent));
+
+        static GameObject Child(string name, Transform parent)
+        {
+            var go = new GameObject(name);
+            if (parent != null) go.transform.SetParent(parent, false);
+            return go;
+        }
+
+        static T Add<T>(GameObject go) where T : Component => go.GetComponent<T>() ?? go.AddComponent<T>();
+
+        /// <summary>Wires a button's onClick to a no-argument method of the target.</summary>
+        static Button OnClick(Button button, Object target, string method)
+        {
+            button.onClick.AddListener(target, method);
+            return button;
+        }
+
+        /// <summary>An object kept outside the running scene, as a prefab is.</summary>
+        static GameObject Prefab(string name)
+        {
+            var go = new GameObject(name) { isPrefab = true };
+            return go;
+        }
+
+        static readonly BindingFlags InstanceFields = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
+        static readonly Dictionary<(string, Type), Object> assets = new Dictionary<(string, Type), Object>();
+
+        /// <summary>Fills each null public or [SerializeField] field of the scene's components: an engine
+        /// type with a blank object named after the field (one object a name, with each component asked
+        /// for), a game class with the instance of that class in the scene.</summary>
+        static void FillBlanks()
+        {
+            assets.Clear();
+            var behaviours = Engine.SceneObjects.SelectMany(o => o.GetComponents<MonoBehaviour>()).ToList();
+            foreach (var component in behaviours)
+                for (Type t = component.GetType(); t != typeof(MonoBehaviour); t = t.BaseType)
+                    foreach (var field in t.GetFields(InstanceFields))
+                    {
+                        if (!field.IsPublic && field.GetCustomAttribute<SerializeField>() == null) continue;
+                        if (!typeof(Object).IsAssignableFrom(field.FieldType) || field.GetValue(component) as Object != null) continue;
+                        field.SetValue(component, Blank(field.Name, field.FieldType, behaviours));
+                    }
+        }
+
+        static Object Blank(string name, Type type, List<MonoBehaviour> behaviours)
+        {
+            bool engineType = type.Namespace?.StartsWith("UnityEngine") == true;
+            if (typeof(Component).IsAssignableFrom(type) && !engineType)
+                return behaviours.FirstOrDefault(b => type.IsInstanceOfType(b));
+            if (type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type))
+            {
+                var go = Engine.SceneObjects.FirstOrDefault(o => o.name == name) ?? new GameObject(name);
+                return type == typeof(GameObject) ? go : go.GetComponent(type) ?? go.AddComponent(type);
+            }
+            if (!assets.TryGetValue((name, type), out Object asset))
+                assets[(name, type)] = asset = (Object)Activator.CreateInstance(type);
+            asset.name = name;
+            return asset;
+        }
+    }
+}
