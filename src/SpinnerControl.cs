@@ -7,6 +7,6 @@ public class SpinnerControl : MonoBehaviour
 {
     public void ToggleChest(bool on)
     {
-        gameObject.GetComponentInChildren<ChestSpinner>().enabled = on;
+        gameObject.GetComponentInChildren<ChestSpinner>(true).enabled = on;
     }
 }

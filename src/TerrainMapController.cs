@@ -286,7 +286,7 @@ public class TerrainMapController : MonoBehaviour {
         PlayerPrefs.SetInt("playerBoosters", 0);
         PlayerPrefs.SetInt("playerScore", 0);
         PlayerPrefs.SetInt("difficulty", 1);
-        PlayerPrefs.SetInt("music", 0);
+        PlayerPrefs.SetInt("mapMusic", 0);
         PlayerPrefs.SetInt("arrowIntro", 0);
         PlayerPrefs.SetInt("flyby", 0);
         PlayerPrefs.SetInt("adintro1", 0);

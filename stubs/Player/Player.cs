@@ -117,7 +117,7 @@ namespace GamePlayer
             var lines = new List<string>();
             foreach (var o in Active.Where(o => name == null || o.name == name))
             {
-                var parts = new List<string> { o.name };
+                var parts = new List<string> { name == null ? o.name : o.name + " at " + o.transform.position };
                 foreach (var c in o.GetComponents<Component>())
                 {
                     switch (c)
@@ -129,6 +129,7 @@ namespace GamePlayer
                         case AudioSource a when a.isPlaying: parts.Add("playing"); break;
                         case Animator a:
                             parts.Add("animator" + string.Concat(a.bools.Select(kv => " " + kv.Key + "=" + kv.Value.ToString().ToLowerInvariant())) +
+                                string.Concat(a.ints.Select(kv => " " + kv.Key + "=" + kv.Value)) +
                                 (a.lastTrigger == null ? "" : " trigger " + a.lastTrigger)); break;
                         case DebugStuff.ConsoleToGUI when Engine.GuiText != null: parts.Add("text area \"" + Engine.GuiText.Replace("\n", "\\n") + "\""); break;
                     }

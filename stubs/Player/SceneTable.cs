@@ -16,6 +16,7 @@ namespace GamePlayer
         static readonly Dictionary<string, Action> entries = new Dictionary<string, Action>
         {
             ["LoadingScene"] = LoadingScene,
+            ["TerrainMapScene"] = TerrainMapScene,
         };
 
         public static Action Find(string name) =>
@@ -28,24 +29,31 @@ namespace GamePlayer
 
         // ---- helpers shared by the entries ----
 
-        /// <summary>A new scene object with a component of the given type.</summary>
-        static T Make<T>(string name, Transform parent = null) where T : Component => Add<T>(Child(name, parent));
-
-        static GameObject Child(string name, Transform parent)
+        /// <summary>A new scene object, under the parent if one is given, at (x, y).</summary>
+        static GameObject Obj(string name, GameObject parent = null, bool active = true, float x = 0f, float y = 0f)
         {
             var go = new GameObject(name);
-            if (parent != null) go.transform.SetParent(parent, false);
+            if (parent != null) go.transform.SetParent(parent.transform, false);
+            go.transform.position = new Vector3(x, y, 0f);
+            go.SetActive(active);
             return go;
         }
 
+        /// <summary>A new scene object with a component of the given type.</summary>
+        static T Make<T>(string name, GameObject parent = null, bool active = true) where T : Component => Add<T>(Obj(name, parent, active));
+
         static T Add<T>(GameObject go) where T : Component => go.GetComponent<T>() ?? go.AddComponent<T>();
 
-        /// <summary>Wires a button's onClick to a no-argument method of the target.</summary>
-        static Button OnClick(Button button, Object target, string method)
+        /// <summary>A button object whose onClick calls a no-argument method of the target.</summary>
+        static Button ButtonTo(string name, GameObject parent, Object target, string method, float x = 0f, float y = 0f)
         {
+            var button = Add<Button>(Obj(name, parent, true, x, y));
             button.onClick.AddListener(target, method);
             return button;
         }
+
+        static GameObject[] Objs(string name, int count, GameObject parent = null, bool active = true) =>
+            Enumerable.Range(0, count).Select(i => Obj(name + i, parent, active, 10f * i)).ToArray();
 
         /// <summary>An object kept outside the running scene, as a prefab is.</summary>
         static GameObject Prefab(string name)

@@ -10,18 +10,21 @@ namespace UnityEngine
     {
         internal Dictionary<string, bool> bools = new Dictionary<string, bool>();
         internal Dictionary<string, float> floats = new Dictionary<string, float>();
+        internal Dictionary<string, int> ints = new Dictionary<string, int>();
         internal string lastTrigger;
 
         public float speed { get; set; } = 1f;
         public void SetBool(string name, bool value) => bools[name] = value;
         public void SetFloat(string name, float value) => floats[name] = value;
         public float GetFloat(string name) => floats.TryGetValue(name, out float v) ? v : 0f;
+        public void SetInteger(string name, int value) => ints[name] = value;
         public void SetTrigger(string name) => lastTrigger = name;
 
         internal override void AfterClone(Func<Object, Object> remap)
         {
             bools = new Dictionary<string, bool>(bools);
             floats = new Dictionary<string, float>(floats);
+            ints = new Dictionary<string, int>(ints);
         }
     }
 

@@ -88,20 +88,20 @@ namespace UnityEngine
         public T GetComponent<T>() => components.OfType<T>().FirstOrDefault(c => !((Object)(object)c).destroyed);
 
         internal T[] GetComponents<T>() => components.OfType<T>().Where(c => !((Object)(object)c).destroyed).ToArray();
-        public T GetComponentInChildren<T>() => GetComponentsInChildren<T>().FirstOrDefault();
+        public T GetComponentInChildren<T>(bool includeInactive = false) => GetComponentsInChildren<T>(includeInactive).FirstOrDefault();
 
-        public T[] GetComponentsInChildren<T>()
+        public T[] GetComponentsInChildren<T>(bool includeInactive = false)
         {
             var found = new List<T>();
-            if (activeInHierarchy || !InScene) Collect(found);
+            if (includeInactive || activeInHierarchy || !InScene) Collect(found, includeInactive);
             return found.ToArray();
         }
 
-        void Collect<T>(List<T> found)
+        void Collect<T>(List<T> found, bool includeInactive)
         {
-            found.AddRange(components.OfType<T>().Where(c => !((Object)(object)c).destroyed));
+            found.AddRange(GetComponents<T>());
             foreach (var child in transform.children)
-                if (child.gameObject.activeSelf) child.gameObject.Collect(found);
+                if (includeInactive || child.gameObject.activeSelf) child.gameObject.Collect(found, includeInactive);
         }
 
         public T GetComponentInParent<T>()
@@ -124,7 +124,7 @@ namespace UnityEngine
         public override string name { get => gameObject.name; set => gameObject.name = value; }
 
         public T GetComponent<T>() => gameObject.GetComponent<T>();
-        public T GetComponentInChildren<T>() => gameObject.GetComponentInChildren<T>();
+        public T GetComponentInChildren<T>(bool includeInactive = false) => gameObject.GetComponentInChildren<T>(includeInactive);
         public T[] GetComponentsInChildren<T>() => gameObject.GetComponentsInChildren<T>();
         public T GetComponentInParent<T>() => gameObject.GetComponentInParent<T>();
 

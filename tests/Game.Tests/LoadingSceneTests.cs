@@ -17,7 +17,7 @@ namespace Game.Tests
             var returning = TestGame.Start("LoadingScene", ("playerStep", 3), ("theme", 4), ("levelName", ""));
             returning.Wait(1);
             Assert.Contains("theme = 0", returning.Prefs());
-            Assert.Contains("'TerrainMapScene'", TestGame.Log.ToString());
+            Assert.Equal("Scene: TerrainMapScene", returning.Scene());
 
             var pending = TestGame.Start("LoadingScene", ("playerStep", 3), ("levelName", "Dropping"));
             pending.Wait(1);

@@ -13,7 +13,7 @@ namespace Game.Tests
     {
         public static Player Start(string scene = "LoadingScene", params (string key, object value)[] prefs)
         {
-            string path = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N") + ".txt");
+            string path = Path.Combine(Path.GetTempPath(), "game-tests-" + Environment.ProcessId + ".txt");
             File.WriteAllLines(path, prefs.Select(p => p.key + "\t" + (p.value is int ? "int" : "string") + "\t" + p.value));
             Environment.SetEnvironmentVariable("PLAYERPREFS_FILE", path);
             Log = new StringWriter();
