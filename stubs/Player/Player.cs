@@ -105,8 +105,8 @@ namespace GamePlayer
                 var anim = c.GetComponent<Animator>() ?? c.anim;
                 string face = anim != null && anim.lastTrigger == "turn" ? "up" : "down";
                 string place = c.column != 0 || c.row != 0 ? " column " + c.column + " row " + c.row : "";
-                return "card " + c.number + ": " + (c.itemName ?? "-") + " " + face + (c.matched ? " matched" : "") +
-                    (c.gameObject.activeInHierarchy ? "" : " hidden") + place;
+                bool matched = c.matched || c.started && !c.enabled;
+                return "card " + c.number + ": " + (c.itemName ?? "-") + " " + face + (matched ? " matched" : c.gameObject.activeInHierarchy ? "" : " hidden") + place;
             });
             return Say(lines.Any() ? string.Join("\n", lines) : "No cards");
         }

@@ -17,6 +17,7 @@ namespace GamePlayer
         {
             ["LoadingScene"] = LoadingScene,
             ["TerrainMapScene"] = TerrainMapScene,
+            ["Basic20Scene"] = Basic20Scene,
         };
 
         public static Action Find(string name) =>

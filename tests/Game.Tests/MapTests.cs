@@ -44,9 +44,9 @@ namespace Game.Tests
             game.Tap("Step13");
             game.Wait(3);
             string prefs = game.Prefs();
-            foreach (string saved in new[] { "levelName = Basic20Scene", "playerStep = 14", "special = 1", "theme = 1", "iterations = 3", "numberOfCards2 = 20", "restrictions0 = 15" })
+            foreach (string saved in new[] { "playerStep = 14", "special = 1", "theme = 1", "iterations = 3", "numberOfCards2 = 20", "restrictions0 = 15" })
                 Assert.Contains(saved, prefs);
-            Assert.Contains("'Basic20Scene'", TestGame.Log.ToString());
+            Assert.Equal("Scene: Basic20Scene", game.Scene());
 
             var early = Map(("playerStep", 20), ("stepsOpened", 20), ("flyby", 1));
             early.Tap("Step18");

@@ -1,6 +1,8 @@
 using System;
 using System.IO;
+using System.Collections.Generic;
 using System.Linq;
+using System.Text.RegularExpressions;
 using GamePlayer;
 using Xunit;
 
@@ -22,5 +24,33 @@ namespace Game.Tests
 
         /// <summary>All that the player printed since the last Start.</summary>
         public static StringWriter Log;
+
+        /// <summary>The cards still in play, read from the player's `cards`: number and animal.</summary>
+        public static List<(int number, string item)> Board(this Player game) =>
+            game.Cards().Split('\n').Select(line => Regex.Match(line, @"^card (\d+): (\S+) (up|down)$"))
+                .Where(m => m.Success).Select(m => (int.Parse(m.Groups[1].Value), m.Groups[2].Value)).ToList();
+
+        /// <summary>Turns two cards of the same animal, as a player reading `cards` would.</summary>
+        public static void MatchPair(this Player game)
+        {
+            var pair = game.Board().GroupBy(c => c.item).First(g => g.Count() > 1).Take(2).ToList();
+            game.TapCard(pair[0].number);
+            game.TapCard(pair[1].number);
+            game.Wait(1.5f);
+        }
+
+        public static void Miss(this Player game)
+        {
+            var board = game.Board();
+            var first = board[0];
+            game.TapCard(first.number);
+            game.TapCard(board.First(c => c.item != first.item).number);
+            game.Wait(1.5f);
+        }
+
+        public static void ClearBoard(this Player game)
+        {
+            while (game.Board().GroupBy(c => c.item).Any(g => g.Count() > 1)) game.MatchPair();
+        }
     }
 }
