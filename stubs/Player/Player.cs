@@ -83,10 +83,16 @@ namespace GamePlayer
         public string TapCard(int number)
         {
             Engine.RunPendingStarts();
-            var card = Engine.SceneObjects.SelectMany(o => o.GetComponents<Card>()).FirstOrDefault(c => c.number == number && c.gameObject.activeInHierarchy);
-            Button button = null;
-            for (Transform t = card?.transform; t != null && button == null; t = t.parent) button = t.GetComponent<Button>();
-            return Click(button, "card " + number);
+            var card = Board.ElementAtOrDefault(number);
+            return Click(card != null && card.gameObject.activeInHierarchy ? Up<Button>(card) : null, "card " + number);
+        }
+
+        /// <summary>The component on the object or its nearest parent, active or not.</summary>
+        static T Up<T>(Component start) where T : Component
+        {
+            T found = null;
+            for (Transform t = start?.transform; t != null && found == null; t = t.parent) found = t.GetComponent<T>();
+            return found;
         }
 
         string Click(Button button, string name)
@@ -97,16 +103,20 @@ namespace GamePlayer
             return "";
         }
 
+        /// <summary>The cards on the board, numbered in the order the game laid them out.</summary>
+        static List<Card> Board => Engine.SceneObjects.SelectMany(o => o.GetComponents<Card>()).ToList();
+
         /// <summary>One line a card on the board: number, animal or gem, face up or down, matched.</summary>
         public string Cards()
         {
-            var lines = Engine.SceneObjects.SelectMany(o => o.GetComponents<Card>()).OrderBy(c => c.number).Select(c =>
+            var lines = Board.Select((c, number) =>
             {
                 var anim = c.GetComponent<Animator>() ?? c.anim;
                 string face = anim != null && anim.lastTrigger == "turn" ? "up" : "down";
-                string place = c.column != 0 || c.row != 0 ? " column " + c.column + " row " + c.row : "";
+                var position = Up<CardPosition>(c);
+                string place = position != null && (position.column != 0 || position.row != 0) ? " column " + position.column + " row " + position.row : "";
                 bool matched = c.matched || c.started && !c.enabled;
-                return "card " + c.number + ": " + (c.itemName ?? "-") + " " + face + (matched ? " matched" : c.gameObject.activeInHierarchy ? "" : " hidden") + place;
+                return "card " + number + ": " + (c.itemName ?? "-") + " " + face + (matched ? " matched" : c.gameObject.activeInHierarchy ? "" : " hidden") + place;
             });
             return Say(lines.Any() ? string.Join("\n", lines) : "No cards");
         }

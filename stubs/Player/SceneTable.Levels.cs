@@ -12,7 +12,7 @@ namespace GamePlayer
 
         /// <summary>The level object: the level's own component first (its Start runs before GameManager's),
         /// then GameManager with its prefabs, the countdown, and the objects that several components share.</summary>
-        static T Level<T>(int sceneNumber) where T : MonoBehaviour
+        static T Level<T>(int sceneNumber, bool countdown = true) where T : MonoBehaviour
         {
             var level = Obj("Level");
             var scene = Add<T>(level);
@@ -22,14 +22,15 @@ namespace GamePlayer
             Add<CanvasScaler>(canvas.gameObject);
             manager.gameCanvas = canvas;
             manager.turnsLeftText = Make<Text>("turnsLeftText", canvas.gameObject);
-            Add<CountdownTimer>(level).text = manager.turnsLeftText;
+            if (countdown) Add<CountdownTimer>(level).text = manager.turnsLeftText;
             manager.cardPrefabs = Enumerable.Range(0, 10).Select(CardPrefab).ToArray();
             manager.animAnimals = animalNames.Select(name => Picture(name, true)).ToArray();
             manager.countingHighLights = new[] { Obj("countingHighLight0", null, false), Obj("countingHighLight1", null, false) };
             manager.fireworks = Enumerable.Range(0, 10).Select(i => Make<ParticleSystem>("firework" + i)).ToArray();
             manager.noteGO = Obj("noteGO", null, false);
             Add<Image>(ButtonTo("boosterButton", canvas.gameObject, manager, "BoosterActivated").gameObject);
-            var inactiveBooster = ButtonTo("inactiveBoosterButton", canvas.gameObject, scene, "GetBoosterButtonPushed");
+            var inactiveBooster = Add<Button>(Obj("inactiveBoosterButton", canvas.gameObject));
+            if (typeof(T).GetMethod("GetBoosterButtonPushed") != null) inactiveBooster.onClick.AddListener(scene, "GetBoosterButtonPushed");
             inactiveBooster.enabled = false;
             Add<Image>(inactiveBooster.gameObject);
             manager.boosterButtonInActive = inactiveBooster.gameObject;
@@ -58,8 +59,20 @@ namespace GamePlayer
             return root;
         }
 
+        /// <summary>A card spot with its CardSpot column and row (1 at the bottom), placed by them.</summary>
+        static GameObject Spot(string name, int column, int row)
+        {
+            var spot = Add<CardSpot>(Obj(name, null, true, 2f * column, 2f * row));
+            spot.column = column;
+            spot.row = row;
+            return spot.gameObject;
+        }
+
         static GameObject[] Spots(string name, int count, int columns) =>
-            Enumerable.Range(0, count).Select(i => Obj(name + "_" + i, null, true, 2f * (i % columns), 2f * (i / columns))).ToArray();
+            Enumerable.Range(0, count).Select(i => Spot(name + "_" + i, i % columns + 1, i / columns + 1)).ToArray();
+
+        static GameObject[] Column(string name, int column, int rows) =>
+            Enumerable.Range(0, rows).Select(i => Spot(name + column + "_" + i, column, i + 1)).ToArray();
 
         static void Basic20Scene()
         {
@@ -80,6 +93,34 @@ namespace GamePlayer
             Add<MineController>(basic.mineStuff);
             var clock = Make<TimeShower>("timeShower", basic.mineStuff);
             clock.timeToComplete = 120;
+        }
+    
+        static void Dropping()
+        {
+            var drop = Level<DroppingCardsScene>(1);
+            Add<GameSceneADs>(drop.gameObject);
+            drop.card20Spots1 = Column("spot20_", 1, 4);
+            drop.card20Spots2 = Column("spot20_", 2, 4);
+            drop.card20Spots3 = Column("spot20_", 3, 4);
+            drop.card20Spots4 = Column("spot20_", 4, 4);
+            drop.card20Spots5 = Column("spot20_", 5, 4);
+            drop.cardSpots1 = Column("spot50_", 1, 10);
+            drop.cardSpots2 = Column("spot50_", 2, 10);
+            drop.cardSpots3 = Column("spot50_", 3, 10);
+            drop.cardSpots4 = Column("spot50_", 4, 10);
+            drop.cardSpots5 = Column("spot50_", 5, 10);
+        }
+
+        static void PickCard()
+        {
+            var pick = Level<PickCardScene>(3, false);
+            pick.cardSpots1 = Column("spot20_", 1, 4);
+            pick.cardSpots2 = Column("spot20_", 2, 4);
+            pick.cardSpots3 = Column("spot20_", 3, 4);
+            pick.cardSpots4 = Column("spot20_", 4, 4);
+            pick.cardSpots5 = Column("spot20_", 5, 4);
+            pick.cardSpots12 = Spots("spot12", 12, 4);
+            pick.cardSpots6 = Spots("spot6", 6, 3);
         }
     }
 }

@@ -18,6 +18,8 @@ namespace GamePlayer
             ["LoadingScene"] = LoadingScene,
             ["TerrainMapScene"] = TerrainMapScene,
             ["Basic20Scene"] = Basic20Scene,
+            ["Dropping"] = Dropping,
+            ["PickCard"] = PickCard,
         };
 
         public static Action Find(string name) =>

@@ -21,8 +21,7 @@ namespace Game.Tests
 
             var pending = TestGame.Start("LoadingScene", ("playerStep", 3), ("levelName", "Dropping"));
             pending.Wait(1);
-            Assert.Contains("'Dropping'", TestGame.Log.ToString());
-            Assert.DoesNotContain("TerrainMapScene", TestGame.Log.ToString());
+            Assert.Equal("Scene: Dropping", pending.Scene());
         }
     }
 }

@@ -27,7 +27,7 @@ namespace Game.Tests
 
         /// <summary>The cards still in play, read from the player's `cards`: number and animal.</summary>
         public static List<(int number, string item)> Board(this Player game) =>
-            game.Cards().Split('\n').Select(line => Regex.Match(line, @"^card (\d+): (\S+) (up|down)$"))
+            game.Cards().Split('\n').Select(line => Regex.Match(line, @"^card (\d+): (\S+) (up|down)( column \d+ row \d+)?$"))
                 .Where(m => m.Success).Select(m => (int.Parse(m.Groups[1].Value), m.Groups[2].Value)).ToList();
 
         /// <summary>Turns two cards of the same animal, as a player reading `cards` would.</summary>

@@ -1,0 +1,141 @@
+using System.Linq;
+using System.Text.RegularExpressions;
+using Xunit;
+
+namespace Game.Tests
+{
+    public class DroppingAndPickTests
+    {
+        static GamePlayer.Player FromTheMap(int step, string scene, params (string, object)[] more)
+        {
+            var prefs = new System.Collections.Generic.List<(string, object)> { ("playerStep", step), ("stepsOpened", step + 1), ("flyby", 1), ("playerScore", 100) };
+            prefs.AddRange(more);
+            var game = TestGame.Start("LoadingScene", prefs.ToArray());
+            game.Wait(1);
+            game.Tap("Step" + step);
+            game.Wait(4);
+            Assert.Equal("Scene: " + scene, game.Scene());
+            return game;
+        }
+
+        /// <summary>A level started from the data the map would write, for modes no map step uses.</summary>
+        static GamePlayer.Player Level(string scene, int special, int restriction)
+        {
+            var game = TestGame.Start("LoadingScene", ("playerStep", 18), ("stepsOpened", 18), ("levelName", scene), ("special", special), ("theme", 1),
+                ("iterations", 1), ("numberOfCards0", 20), ("numberOfAnimals0", 3), ("restrictions0", restriction));
+            game.Wait(3);
+            return game;
+        }
+
+        static (int column, int row)[] Places(GamePlayer.Player game) =>
+            Regex.Matches(game.Cards(), @"column (\d+) row (\d+)").Select(m => (int.Parse(m.Groups[1].Value), int.Parse(m.Groups[2].Value))).ToArray();
+
+        [Fact]
+        public void ADroppingTimeLevelIsWonOverItsRounds()
+        {
+            var game = FromTheMap(17, "Dropping");
+            Assert.StartsWith("snow", game.Show("snow"));
+            for (int round = 0; round < 3; round++)
+            {
+                game.ClearBoard();
+                game.Wait(3);
+            }
+            game.Wait(12);
+            Assert.Equal("Scene: TerrainMapScene", game.Scene());
+            string prefs = game.Prefs();
+            Assert.Contains("stepsOpened = 18", prefs);
+            Assert.Contains("stepRating17 = 1", prefs);
+            Assert.True(int.Parse(Regex.Match(prefs, @"playerScore = (\d+)").Groups[1].Value) > 100 + 450 + 100);
+        }
+
+        [Fact]
+        public void AfterAMatchTheCardsAboveFallDownTheirColumn()
+        {
+            var game = FromTheMap(17, "Dropping");
+            var before = Places(game);
+            var board = game.Board();
+            var pair = board.GroupBy(c => c.item).First(g => g.Count() > 1).Take(2).Select(c => c.number).ToArray();
+            game.TapCard(pair[0]);
+            game.TapCard(pair[1]);
+            game.Wait(1.5f);
+            var after = Places(game);
+            for (int card = 0; card < before.Length; card++)
+            {
+                if (pair.Contains(card)) continue;
+                int below = pair.Count(p => before[p].column == before[card].column && before[p].row < before[card].row);
+                Assert.Equal((before[card].column, before[card].row - below), after[card]);
+            }
+        }
+
+        [Fact]
+        public void RunningOutOfTimeOrTurnsLoses()
+        {
+            var game = FromTheMap(17, "Dropping");
+            game.Wait(35);
+            Assert.Contains("Time is up", TestGame.Log.ToString());
+            game.Wait(5);
+            Assert.Equal("Scene: TerrainMapScene", game.Scene());
+            Assert.Contains("playerScore = 100", game.Prefs());
+
+            var turns = Level("Dropping", 2, 2);
+            turns.Miss();
+            turns.Miss();
+            turns.Wait(6);
+            Assert.Equal("Scene: TerrainMapScene", turns.Scene());
+            Assert.Contains("gameCounter = 1", turns.Prefs());
+        }
+
+        [Fact]
+        public void TheDroppingBoostersAddTimeOrTurnsAndTheAdPausesTheLevel()
+        {
+            var game = FromTheMap(17, "Dropping", ("playerBoosters", 1));
+            game.Tap("boosterButton");
+            Assert.Contains("text \"0:4", game.Show("turnsLeftText"));
+            Assert.Contains("playerBoosters = 0", game.Prefs());
+
+            var turns = Level("Dropping", 2, 3);
+            turns.Miss();
+            Assert.DoesNotContain("does not respond", turns.Show("inactiveBoosterButton"));
+            turns.Tap("inactiveBoosterButton");
+            Assert.Contains("No active button card", turns.TapCard(0) + turns.Tap("card 0"));
+            turns.Wait(0.5f);
+            Assert.Contains("text \"8\"", turns.Show("turnsLeftText"));
+            turns.MatchPair();
+            Assert.Contains("text \"9\"", turns.Show("p1ScoreText"));
+        }
+
+        [Fact]
+        public void APickLevelIsWonByFindingTheNamedAnimalEachRound()
+        {
+            var game = FromTheMap(12, "PickCard");
+            for (int round = 0; round < 3; round++)
+            {
+                Assert.DoesNotContain(" down", game.Cards());
+                game.Wait(3.5f);
+                Assert.DoesNotContain(" up", game.Cards());
+                game.Wait(2);
+                string wanted = Regex.Match(game.Show("animalNameToBeFound"), "text \"(\\w+)\"").Groups[1].Value;
+                Assert.Contains("image " + wanted, game.Show("animalImage"));
+                game.TapCard(game.Board().First(c => c.item == wanted).number);
+                Assert.Contains("text \"" + (10 * round + 10) + "\"", game.Show("p1ScoreText"));
+                game.Wait(4.5f);
+            }
+            game.Wait(5);
+            Assert.Equal("Scene: TerrainMapScene", game.Scene());
+            Assert.Contains("playerScore = 130", game.Prefs());
+            Assert.Contains("stepsOpened = 13", game.Prefs());
+        }
+
+        [Fact]
+        public void PickingAWrongCardLoses()
+        {
+            var game = FromTheMap(12, "PickCard");
+            game.Wait(5.5f);
+            string wanted = Regex.Match(game.Show("animalNameToBeFound"), "text \"(\\w+)\"").Groups[1].Value;
+            game.TapCard(game.Board().First(c => c.item != wanted).number);
+            game.Wait(6);
+            Assert.Equal("Scene: TerrainMapScene", game.Scene());
+            Assert.Contains("playerScore = 100", game.Prefs());
+        }
+    }
+}
