@@ -116,7 +116,8 @@ namespace GamePlayer
                 var position = Up<CardPosition>(c);
                 string place = position != null && (position.column != 0 || position.row != 0) ? " column " + position.column + " row " + position.row : "";
                 bool matched = c.matched || c.started && !c.enabled;
-                return "card " + number + ": " + (c.itemName ?? "-") + " " + face + (matched ? " matched" : c.gameObject.activeInHierarchy ? "" : " hidden") + place;
+                return "card " + number + ": " + (c.itemName ?? "-") + " " + face + (matched ? " matched" : c.gameObject.activeInHierarchy ? "" : " hidden") + place +
+                    " at " + c.transform.position;
             });
             return Say(lines.Any() ? string.Join("\n", lines) : "No cards");
         }
@@ -137,6 +138,7 @@ namespace GamePlayer
                         case SpriteRenderer r: parts.Add("sprite " + (r.sprite?.name ?? "none") + (r.flipX ? " flipped" : "")); break;
                         case Button b: parts.Add("button" + (b.interactable && b.enabled ? "" : " (does not respond)")); break;
                         case AudioSource a when a.isPlaying: parts.Add("playing"); break;
+                        case ParticleSystem p when p.isPlaying: parts.Add("particles playing"); break;
                         case Animator a:
                             parts.Add("animator" + string.Concat(a.bools.Select(kv => " " + kv.Key + "=" + kv.Value.ToString().ToLowerInvariant())) +
                                 string.Concat(a.ints.Select(kv => " " + kv.Key + "=" + kv.Value)) +

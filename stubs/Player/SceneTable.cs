@@ -20,6 +20,8 @@ namespace GamePlayer
             ["Basic20Scene"] = Basic20Scene,
             ["Dropping"] = Dropping,
             ["PickCard"] = PickCard,
+            ["Shuffling"] = Shuffling,
+            ["ZooScene"] = Shuffling,
         };
 
         public static Action Find(string name) =>

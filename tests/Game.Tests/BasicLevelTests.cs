@@ -35,18 +35,7 @@ namespace Game.Tests
             Assert.Contains("levelName = \n", prefs.Replace("\r", "") + "\n");
         }
     
-        /// <summary>Starts on the map at the step before a level and chooses that level.</summary>
-        static GamePlayer.Player FromTheMap(int step, params (string, object)[] more)
-        {
-            var prefs = new System.Collections.Generic.List<(string, object)> { ("playerStep", step), ("stepsOpened", step + 1), ("flyby", 1), ("playerScore", 100) };
-            prefs.AddRange(more);
-            var game = TestGame.Start("LoadingScene", prefs.ToArray());
-            game.Wait(1);
-            game.Tap("Step" + step);
-            game.Wait(4);
-            Assert.Equal("Scene: Basic20Scene", game.Scene());
-            return game;
-        }
+        static GamePlayer.Player FromTheMap(int step, params (string, object)[] more) => TestGame.FromTheMap(step, "Basic20Scene", more);
 
         [Fact]
         public void ATurnsLevelOfThreeRoundsIsWonAndTheTurnsLeftAreCounted()

@@ -6,24 +6,11 @@ namespace Game.Tests
 {
     public class DroppingAndPickTests
     {
-        static GamePlayer.Player FromTheMap(int step, string scene, params (string, object)[] more)
+        /// <summary>A dropping level of one round in a mode that no map step uses.</summary>
+        static GamePlayer.Player Level(int special, int restriction)
         {
-            var prefs = new System.Collections.Generic.List<(string, object)> { ("playerStep", step), ("stepsOpened", step + 1), ("flyby", 1), ("playerScore", 100) };
-            prefs.AddRange(more);
-            var game = TestGame.Start("LoadingScene", prefs.ToArray());
-            game.Wait(1);
-            game.Tap("Step" + step);
-            game.Wait(4);
-            Assert.Equal("Scene: " + scene, game.Scene());
-            return game;
-        }
-
-        /// <summary>A level started from the data the map would write, for modes no map step uses.</summary>
-        static GamePlayer.Player Level(string scene, int special, int restriction)
-        {
-            var game = TestGame.Start("LoadingScene", ("playerStep", 18), ("stepsOpened", 18), ("levelName", scene), ("special", special), ("theme", 1),
-                ("iterations", 1), ("numberOfCards0", 20), ("numberOfAnimals0", 3), ("restrictions0", restriction));
-            game.Wait(3);
+            var game = TestGame.Level("Dropping", special, 1, new[] { 20 }, new[] { 3 }, new[] { restriction }, new[] { 1 });
+            game.Wait(2);
             return game;
         }
 
@@ -33,7 +20,7 @@ namespace Game.Tests
         [Fact]
         public void ADroppingTimeLevelIsWonOverItsRounds()
         {
-            var game = FromTheMap(17, "Dropping");
+            var game = TestGame.FromTheMap(17, "Dropping");
             Assert.StartsWith("snow", game.Show("snow"));
             for (int round = 0; round < 3; round++)
             {
@@ -51,7 +38,7 @@ namespace Game.Tests
         [Fact]
         public void AfterAMatchTheCardsAboveFallDownTheirColumn()
         {
-            var game = FromTheMap(17, "Dropping");
+            var game = TestGame.FromTheMap(17, "Dropping");
             var before = Places(game);
             var board = game.Board();
             var pair = board.GroupBy(c => c.item).First(g => g.Count() > 1).Take(2).Select(c => c.number).ToArray();
@@ -70,14 +57,14 @@ namespace Game.Tests
         [Fact]
         public void RunningOutOfTimeOrTurnsLoses()
         {
-            var game = FromTheMap(17, "Dropping");
+            var game = TestGame.FromTheMap(17, "Dropping");
             game.Wait(35);
             Assert.Contains("Time is up", TestGame.Log.ToString());
             game.Wait(5);
             Assert.Equal("Scene: TerrainMapScene", game.Scene());
             Assert.Contains("playerScore = 100", game.Prefs());
 
-            var turns = Level("Dropping", 2, 2);
+            var turns = Level(2, 2);
             turns.Miss();
             turns.Miss();
             turns.Wait(6);
@@ -88,12 +75,12 @@ namespace Game.Tests
         [Fact]
         public void TheDroppingBoostersAddTimeOrTurnsAndTheAdPausesTheLevel()
         {
-            var game = FromTheMap(17, "Dropping", ("playerBoosters", 1));
+            var game = TestGame.FromTheMap(17, "Dropping", ("playerBoosters", 1));
             game.Tap("boosterButton");
             Assert.Contains("text \"0:4", game.Show("turnsLeftText"));
             Assert.Contains("playerBoosters = 0", game.Prefs());
 
-            var turns = Level("Dropping", 2, 3);
+            var turns = Level(2, 3);
             turns.Miss();
             Assert.DoesNotContain("does not respond", turns.Show("inactiveBoosterButton"));
             turns.Tap("inactiveBoosterButton");
@@ -107,7 +94,7 @@ namespace Game.Tests
         [Fact]
         public void APickLevelIsWonByFindingTheNamedAnimalEachRound()
         {
-            var game = FromTheMap(12, "PickCard");
+            var game = TestGame.FromTheMap(12, "PickCard");
             for (int round = 0; round < 3; round++)
             {
                 Assert.DoesNotContain(" down", game.Cards());
@@ -129,7 +116,7 @@ namespace Game.Tests
         [Fact]
         public void PickingAWrongCardLoses()
         {
-            var game = FromTheMap(12, "PickCard");
+            var game = TestGame.FromTheMap(12, "PickCard");
             game.Wait(5.5f);
             string wanted = Regex.Match(game.Show("animalNameToBeFound"), "text \"(\\w+)\"").Groups[1].Value;
             game.TapCard(game.Board().First(c => c.item != wanted).number);

@@ -19,15 +19,53 @@ namespace Game.Tests
             File.WriteAllLines(path, prefs.Select(p => p.key + "\t" + (p.value is int ? "int" : "string") + "\t" + p.value));
             Environment.SetEnvironmentVariable("PLAYERPREFS_FILE", path);
             Log = new StringWriter();
-            return new Player(Log, scene);
+            var game = new Player(Log, scene);
+            UnityEngine.Random.InitState(7);
+            return game;
         }
+
+        /// <summary>Starts on the map at the step before a level and chooses that level.</summary>
+        public static Player FromTheMap(int step, string scene, params (string, object)[] more)
+        {
+            var prefs = new List<(string, object)> { ("playerStep", step), ("stepsOpened", step + 1), ("flyby", 1), ("playerScore", 100) };
+            prefs.AddRange(more);
+            var game = Start("LoadingScene", prefs.ToArray());
+            game.Wait(1);
+            game.Tap("Step" + step);
+            game.Wait(4);
+            Assert.Equal("Scene: " + scene, game.Scene());
+            return game;
+        }
+
+        /// <summary>Starts a level from the data that the map or a story would have saved for it.</summary>
+        public static Player Level(string scene, int special, int theme, int[] cards, int[] animals, int[] restrictions, int[] specialities, int intro = 0)
+        {
+            var prefs = new List<(string, object)> { ("playerStep", 24), ("stepsOpened", 24), ("playerScore", 100), ("difficulty", 1), ("levelName", scene), ("special", special),
+                ("theme", theme), ("iterations", cards.Length), ("intro", intro) };
+            for (int i = 0; i < cards.Length; i++)
+                prefs.AddRange(new (string, object)[] { ("numberOfCards" + i, cards[i]), ("numberOfAnimals" + i, animals[i]), ("restrictions" + i, restrictions[i]), ("specialities" + i, specialities[i]) });
+            var game = Start("LoadingScene", prefs.ToArray());
+            game.Wait(1);
+            Assert.Equal("Scene: " + scene, game.Scene());
+            return game;
+        }
+
+        /// <summary>The position that `show NAME` printed.</summary>
+        public static UnityEngine.Vector3 Position(string shown)
+        {
+            var m = Regex.Match(shown, @" at \(([-\d.]+), ([-\d.]+), ([-\d.]+)\)");
+            return new UnityEngine.Vector3(float.Parse(m.Groups[1].Value), float.Parse(m.Groups[2].Value), float.Parse(m.Groups[3].Value));
+        }
+
+        public static void Near(string target, string shown) =>
+            Assert.True(UnityEngine.Vector3.Distance(Position(target), Position(shown)) < 0.2f, shown + " is not at " + target);
 
         /// <summary>All that the player printed since the last Start.</summary>
         public static StringWriter Log;
 
         /// <summary>The cards still in play, read from the player's `cards`: number and animal.</summary>
         public static List<(int number, string item)> Board(this Player game) =>
-            game.Cards().Split('\n').Select(line => Regex.Match(line, @"^card (\d+): (\S+) (up|down)( column \d+ row \d+)?$"))
+            game.Cards().Split('\n').Select(line => Regex.Match(line, @"^card (\d+): (\S+) (up|down)( column \d+ row \d+)? at "))
                 .Where(m => m.Success).Select(m => (int.Parse(m.Groups[1].Value), m.Groups[2].Value)).ToList();
 
         /// <summary>Turns two cards of the same animal, as a player reading `cards` would.</summary>
