@@ -825,7 +825,7 @@ public class ZMoving : MonoBehaviour {
                 row4B.gameObject.transform.position = Vector3.MoveTowards(row4B.gameObject.transform.position, r4BUpTarget.position, step);
 
 
-                row1B.gameObject.transform.position = Vector3.MoveTowards(row1B.gameObject.transform.position, r1ADownTarget.position, step);
+                row1B.gameObject.transform.position = Vector3.MoveTowards(row1B.gameObject.transform.position, r1BDownTarget.position, step);
                 row2A.gameObject.transform.position = Vector3.MoveTowards(row2A.gameObject.transform.position, r2ADownTarget.position, step);
                 row3B.gameObject.transform.position = Vector3.MoveTowards(row3B.gameObject.transform.position, r3BDownTarget.position, step);
                 row4A.gameObject.transform.position = Vector3.MoveTowards(row4A.gameObject.transform.position, r4ADownTarget.position, step);

@@ -22,6 +22,8 @@ namespace GamePlayer
             ["PickCard"] = PickCard,
             ["Shuffling"] = Shuffling,
             ["ZooScene"] = Shuffling,
+            ["MovingPackScene"] = MovingPackScene,
+            ["ZMovementScene"] = ZMovementScene,
         };
 
         public static Action Find(string name) =>

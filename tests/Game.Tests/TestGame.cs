@@ -13,23 +13,28 @@ namespace Game.Tests
     /// <summary>Starts the player on a PlayerPrefs file of the test's own, with the saved values given.</summary>
     static class TestGame
     {
-        public static Player Start(string scene = "LoadingScene", params (string key, object value)[] prefs)
+        public static Player Start(string scene = "LoadingScene", params (string key, object value)[] prefs) => Start(7, scene, prefs);
+
+        /// <summary>The same, with the engine's random numbers seeded as given.</summary>
+        public static Player Start(int seed, string scene, params (string key, object value)[] prefs)
         {
             string path = Path.Combine(Path.GetTempPath(), "game-tests-" + Environment.ProcessId + ".txt");
             File.WriteAllLines(path, prefs.Select(p => p.key + "\t" + (p.value is int ? "int" : "string") + "\t" + p.value));
             Environment.SetEnvironmentVariable("PLAYERPREFS_FILE", path);
             Log = new StringWriter();
             var game = new Player(Log, scene);
-            UnityEngine.Random.InitState(7);
+            UnityEngine.Random.InitState(seed);
             return game;
         }
 
         /// <summary>Starts on the map at the step before a level and chooses that level.</summary>
-        public static Player FromTheMap(int step, string scene, params (string, object)[] more)
+        public static Player FromTheMap(int step, string scene, params (string, object)[] more) => FromTheMap(7, step, scene, more);
+
+        public static Player FromTheMap(int seed, int step, string scene, params (string, object)[] more)
         {
             var prefs = new List<(string, object)> { ("playerStep", step), ("stepsOpened", step + 1), ("flyby", 1), ("playerScore", 100) };
             prefs.AddRange(more);
-            var game = Start("LoadingScene", prefs.ToArray());
+            var game = Start(seed, "LoadingScene", prefs.ToArray());
             game.Wait(1);
             game.Tap("Step" + step);
             game.Wait(4);
