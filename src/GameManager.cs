@@ -426,6 +426,10 @@ public class GameManager : MonoBehaviour
 		{
 			gameObject.GetComponent<CountdownTimer>().stop = false;
 		}
+		else if (special == 3)
+		{
+			gameObject.GetComponent<SlidingCardScene>().stopSlide = false;
+		}
 		else if (special == 4){
 			gameObject.GetComponent<TimerControlThingie>().stop = false;
 		}

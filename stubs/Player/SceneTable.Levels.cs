@@ -122,5 +122,22 @@ namespace GamePlayer
             pick.cardSpots12 = Spots("spot12", 12, 4);
             pick.cardSpots6 = Spots("spot6", 6, 3);
         }
+    
+        static void Sliding()
+        {
+            var slide = Level<SlidingCardScene>(5);
+            Add<GameSceneADs>(slide.gameObject);
+            slide.card20Spots1 = Column("spot20_", 1, 4);
+            slide.card20Spots2 = Column("spot20_", 2, 4);
+            slide.card20Spots3 = Column("spot20_", 3, 4);
+            slide.card20Spots4 = Column("spot20_", 4, 4);
+            slide.card20Spots5 = Column("spot20_", 5, 4);
+            slide.cardSpots1 = Column("spot50_", 1, 10);
+            slide.cardSpots2 = Column("spot50_", 2, 10);
+            slide.cardSpots3 = Column("spot50_", 3, 10);
+            slide.cardSpots4 = Column("spot50_", 4, 10);
+            slide.cardSpots5 = Column("spot50_", 5, 10);
+            slide.endLine = Obj("endLine", null, true, 0f, 1f);
+        }
     }
 }

@@ -24,6 +24,7 @@ namespace GamePlayer
             ["ZooScene"] = Shuffling,
             ["MovingPackScene"] = MovingPackScene,
             ["ZMovementScene"] = ZMovementScene,
+            ["Sliding"] = Sliding,
         };
 
         public static Action Find(string name) =>

@@ -43,12 +43,14 @@ namespace Game.Tests
         }
 
         /// <summary>Starts a level from the data that the map or a story would have saved for it.</summary>
-        public static Player Level(string scene, int special, int theme, int[] cards, int[] animals, int[] restrictions, int[] specialities, int intro = 0)
+        public static Player Level(string scene, int special, int theme, int[] cards, int[] animals, int[] restrictions, int[] specialities, int intro = 0,
+            params (string, object)[] more)
         {
             var prefs = new List<(string, object)> { ("playerStep", 24), ("stepsOpened", 24), ("playerScore", 100), ("difficulty", 1), ("levelName", scene), ("special", special),
                 ("theme", theme), ("iterations", cards.Length), ("intro", intro) };
             for (int i = 0; i < cards.Length; i++)
                 prefs.AddRange(new (string, object)[] { ("numberOfCards" + i, cards[i]), ("numberOfAnimals" + i, animals[i]), ("restrictions" + i, restrictions[i]), ("specialities" + i, specialities[i]) });
+            prefs.AddRange(more);
             var game = Start("LoadingScene", prefs.ToArray());
             game.Wait(1);
             Assert.Equal("Scene: " + scene, game.Scene());
