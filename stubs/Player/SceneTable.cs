@@ -25,6 +25,12 @@ namespace GamePlayer
             ["MovingPackScene"] = MovingPackScene,
             ["ZMovementScene"] = ZMovementScene,
             ["Sliding"] = Sliding,
+            ["StartStoryScene"] = StartStoryScene,
+            ["LambsScene"] = LambsScene,
+            ["Dumpster"] = Dumpster,
+            ["CrossroadScene"] = CrossroadScene,
+            ["SnowBlowScene"] = SnowBlowScene,
+            ["EndScene"] = EndScene,
         };
 
         public static Action Find(string name) =>
@@ -33,6 +39,7 @@ namespace GamePlayer
         static void LoadingScene()
         {
             Make<SceneLoader>("Loader");
+            Scaler();
         }
 
         // ---- helpers shared by the entries ----

@@ -12,7 +12,7 @@ namespace Game.Tests
             string prefs = fresh.Prefs();
             foreach (string saved in new[] { "numberOfCards0 = 4", "numberOfAnimals0 = 2", "iterations = 1", "playerStep = 1", "stepsOpened = 1", "theme = 6", "special = 0" })
                 Assert.Contains(saved, prefs);
-            Assert.Contains("'StartStoryScene'", TestGame.Log.ToString());
+            Assert.Equal("Scene: StartStoryScene", fresh.Scene());
 
             var returning = TestGame.Start("LoadingScene", ("playerStep", 3), ("theme", 4), ("levelName", ""));
             returning.Wait(1);

@@ -60,8 +60,8 @@ namespace Game.Tests
             Assert.Contains("particles playing", game.Show("electricity1"));
             WinRounds(game, 2);
             game.Wait(9);
-            Assert.Contains("'LambsScene'", TestGame.Log.ToString());
-            Assert.Contains("intro = 0", game.Prefs());
+            Assert.Equal("Scene: LambsScene", game.Scene());
+            Assert.StartsWith("lambOutro", game.Show("lambOutro"));
         }
 
         [Fact]
