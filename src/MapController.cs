@@ -35,8 +35,8 @@ public class MapController : MonoBehaviour
     /// </summary>
     private int[] numberOfCards;
     private int[] numberOfAnimals;
-    private int[] restrictions;
-    private int[] specialities;
+    private int[] restrictions = new int[6];
+    private int[] specialities = new int[6];
     private int theme;
     private int iterations;
     private string nextLevel;

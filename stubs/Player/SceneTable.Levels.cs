@@ -44,6 +44,7 @@ namespace GamePlayer
         {
             var root = Prefab("card" + theme);
             Add<CardPosition>(root);
+            Add<CardController>(root);
             var face = Obj("cardFace", root);
             Add<Animator>(face);
             Add<Button>(root).onClick.AddListener(Add<Card>(face), "Turn");
@@ -89,6 +90,7 @@ namespace GamePlayer
             basic.gems = Enumerable.Range(0, 10).Select(i => Picture("gem" + i, false)).ToArray();
             foreach (string hidden in new[] { "introBubble", "introBubble2", "introBubble3", "introBubble4", "treasure", "snow", "resultBubble", "bonusBubble" })
                 Obj(hidden, null, false);
+            Make<BubbleSpot>("bubbleSpot");
             basic.mineStuff = Obj("mineStuff", null, false);
             Add<MineController>(basic.mineStuff);
             var clock = Make<TimeShower>("timeShower", basic.mineStuff);

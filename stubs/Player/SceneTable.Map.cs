@@ -21,9 +21,10 @@ namespace GamePlayer
             map.canvas = canvas.gameObject;
             map.player = Obj("player");
             Add<SpriteRenderer>(map.player);
-            Add<Animator>(map.player);
+            Add<WienerController>(map.player).anim = Add<Animator>(map.player);
             map.pages = Objs("page", 4);
             map.pageCameraSpots = Objs("cameraSpot", 4);
+            Idle<BirdController>("bird", map.pages[0]);
             map.steps = new GameObject[41];
             for (int i = 0; i < 41; i++)
             {

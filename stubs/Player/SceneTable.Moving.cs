@@ -39,6 +39,7 @@ namespace GamePlayer
 
             pack.riverStuff = Obj("riverStuff");
             Add<Animator>(pack.player = Obj("player", pack.riverStuff, true, 0f, -2f));
+            Idle<TurtleController>("turtle", pack.riverStuff);
             pack.riverObjectToHop = Enumerable.Range(0, 7).Select(i => Obj("riverStone" + i, pack.riverStuff, true, 1f + i, -2f)).ToArray();
 
             var freeway = pack.freewayStuff = Obj("freewayStuff");

@@ -34,7 +34,8 @@ namespace GamePlayer
             shuffle.cardSpots = Spots("spot14", 14, 7);
 
             var wizard = shuffle.gandalfStuff = Obj("gandalfStuff", game);
-            Add<BeamParam>(shuffle.gandalf = Obj("gandalf", wizard));
+            Add<BeamParam>(shuffle.gandalf = Animated("gandalf", wizard));
+            Add<GandalfCOntroller>(shuffle.gandalf);
             shuffle.Wave = Prefab("Wave");
             Add<BeamWave>(shuffle.Wave);
             shuffle.Shot2 = Prefab("Shot2");
@@ -62,6 +63,7 @@ namespace GamePlayer
             shuffle.junkman = Obj("junkman", junkyard, true, 5f, 10f);
             Add<Animator>(shuffle.junkman);
             Make<ParticleSystem>("shotgunFire", shuffle.junkman);
+            Make<BatterySpinner>("battery", junkyard);
             shuffle.junkmanSteps = Targets("junkmanStep", 2, junkyard);
             Add<BeamParam>(shuffle.gandalf2 = Obj("gandalf2", junkyard, false));
             foreach (string hidden in new[] { "gandalfFire", "gandalfLight", "gandalfBubble", "manBubble", "playerBubble" })
@@ -69,7 +71,11 @@ namespace GamePlayer
 
             var zoo = shuffle.zooStuff = Obj("zooStuff", game);
             shuffle.monkey = Obj("monkey", zoo, true, 0f, 12f);
-            Add<Animator>(shuffle.monkey);
+            Add<MonkeyController>(shuffle.monkey).anim = Add<Animator>(shuffle.monkey);
+            Idle<CrocodileController>("crocodile", zoo);
+            Idle<HedgehogController>("hedgehog", zoo);
+            Idle<PandaController>("panda", zoo);
+            Idle<Panda>("babyPanda", zoo);
             Add<Animator>(shuffle.player = Obj("player", zoo));
             shuffle.zooSteps = Targets("zooStep", 2, zoo);
             shuffle.booPrefab = Prefab("boo");

@@ -24,6 +24,15 @@ namespace GamePlayer
             return go;
         }
 
+        /// <summary>An idle animal: its controller, whose anim (where it has one) is the Animator on its object.</summary>
+        static T Idle<T>(string name, GameObject parent) where T : MonoBehaviour
+        {
+            var go = Animated(name, parent);
+            var idle = Add<T>(go);
+            typeof(T).GetField("anim")?.SetValue(idle, go.GetComponent<Animator>());
+            return idle;
+        }
+
         static GameObject[] Hidden(GameObject parent, params string[] names) => names.Select(name => Obj(name, parent, false)).ToArray();
 
         static GameObject[] Path(string name, GameObject parent, params (float x, float y)[] points) =>
@@ -70,7 +79,8 @@ namespace GamePlayer
             intro.player = Animated("introPlayer", intro.gameObject);
             intro.pTargets = Path("introPlayerTarget", intro.gameObject, (2f, 0f));
             intro.cam = Make<Camera>("introCam", intro.gameObject).gameObject;
-            intro.lamb = Obj("lamb", intro.gameObject, true, 6f, 0f);
+            intro.lamb = Idle<LambController>("lamb", intro.gameObject).gameObject;
+            intro.lamb.transform.position = new Vector3(6f, 0f, 0f);
             intro.lTargets = Path("lambTarget", intro.gameObject, (4f, 0f));
             intro.bubbles = Hidden(intro.gameObject, "lambBubble0", "lambBubble1", "lambBubble2", "lambBubble3", "lambBubble4");
             intro.skipButton = ButtonTo("introSkipButton", intro.gameObject, intro, "SkipIntro").gameObject;
@@ -120,7 +130,8 @@ namespace GamePlayer
             junkyard.junkManTargets = Path("junkManTarget", junkyard.gameObject, (5f, 0.5f), (4f, 0f));
             junkyard.trashCan = Obj("trashCan", junkyard.gameObject, true, 3f, 0f);
             junkyard.trashCanTargets = Path("trashCanTarget", junkyard.gameObject, (6f, 4f), (8f, 1f));
-            junkyard.cat = Obj("cat", junkyard.gameObject, true, 3f, -1f);
+            junkyard.cat = Idle<CatController>("cat", junkyard.gameObject).gameObject;
+            junkyard.cat.transform.position = new Vector3(3f, -1f, 0f);
             junkyard.catTarget = Obj("catTarget", junkyard.gameObject, true, 0f, -1f);
             junkyard.brakeLights = Hidden(junkyard.gameObject, "brakeLight0", "brakeLight1");
             Hidden(junkyard.gameObject, "mumsBubble", "helpBubble");

@@ -31,10 +31,13 @@ namespace GamePlayer
             ["CrossroadScene"] = CrossroadScene,
             ["SnowBlowScene"] = SnowBlowScene,
             ["EndScene"] = EndScene,
+            ["MapScene"] = MapScene,
+            ["LevelOpener"] = LevelOpener,
+            ["TrailerController"] = TrailerController,
         };
 
         public static Action Find(string name) =>
-            entries.TryGetValue(name, out Action build) ? () => { build(); FillBlanks(); } : null;
+            entries.TryGetValue(name, out Action build) ? () => { build(); Make<DebugStuff.ConsoleToGUI>("ConsoleToGUI"); FillBlanks(); } : null;
 
         static void LoadingScene()
         {
