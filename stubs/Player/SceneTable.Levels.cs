@@ -75,6 +75,13 @@ namespace GamePlayer
         static GameObject[] Column(string name, int column, int rows) =>
             Enumerable.Range(0, rows).Select(i => Spot(name + column + "_" + i, column, i + 1)).ToArray();
 
+        /// <summary>Fills the level's five spot arrays FIELD1 to FIELD5, one a column of that many rows.</summary>
+        static void Columns(Component level, string field, int rows)
+        {
+            for (int column = 1; column <= 5; column++)
+                level.GetType().GetField(field + column).SetValue(level, Column(field + "_", column, rows));
+        }
+
         static void Basic20Scene()
         {
             var basic = Level<BasicScene>(4);
@@ -101,26 +108,14 @@ namespace GamePlayer
         {
             var drop = Level<DroppingCardsScene>(1);
             Add<GameSceneADs>(drop.gameObject);
-            drop.card20Spots1 = Column("spot20_", 1, 4);
-            drop.card20Spots2 = Column("spot20_", 2, 4);
-            drop.card20Spots3 = Column("spot20_", 3, 4);
-            drop.card20Spots4 = Column("spot20_", 4, 4);
-            drop.card20Spots5 = Column("spot20_", 5, 4);
-            drop.cardSpots1 = Column("spot50_", 1, 10);
-            drop.cardSpots2 = Column("spot50_", 2, 10);
-            drop.cardSpots3 = Column("spot50_", 3, 10);
-            drop.cardSpots4 = Column("spot50_", 4, 10);
-            drop.cardSpots5 = Column("spot50_", 5, 10);
+            Columns(drop, "card20Spots", 4);
+            Columns(drop, "cardSpots", 10);
         }
 
         static void PickCard()
         {
             var pick = Level<PickCardScene>(3, false);
-            pick.cardSpots1 = Column("spot20_", 1, 4);
-            pick.cardSpots2 = Column("spot20_", 2, 4);
-            pick.cardSpots3 = Column("spot20_", 3, 4);
-            pick.cardSpots4 = Column("spot20_", 4, 4);
-            pick.cardSpots5 = Column("spot20_", 5, 4);
+            Columns(pick, "cardSpots", 4);
             pick.cardSpots12 = Spots("spot12", 12, 4);
             pick.cardSpots6 = Spots("spot6", 6, 3);
         }
@@ -129,16 +124,8 @@ namespace GamePlayer
         {
             var slide = Level<SlidingCardScene>(5);
             Add<GameSceneADs>(slide.gameObject);
-            slide.card20Spots1 = Column("spot20_", 1, 4);
-            slide.card20Spots2 = Column("spot20_", 2, 4);
-            slide.card20Spots3 = Column("spot20_", 3, 4);
-            slide.card20Spots4 = Column("spot20_", 4, 4);
-            slide.card20Spots5 = Column("spot20_", 5, 4);
-            slide.cardSpots1 = Column("spot50_", 1, 10);
-            slide.cardSpots2 = Column("spot50_", 2, 10);
-            slide.cardSpots3 = Column("spot50_", 3, 10);
-            slide.cardSpots4 = Column("spot50_", 4, 10);
-            slide.cardSpots5 = Column("spot50_", 5, 10);
+            Columns(slide, "card20Spots", 4);
+            Columns(slide, "cardSpots", 10);
             slide.endLine = Obj("endLine", null, true, 0f, 1f);
         }
     }

@@ -152,11 +152,7 @@ namespace Game.Tests
             Assert.Contains(": gem", game.Cards());
             game.MatchPair();
             Assert.True(Number(game.Show("p1ScoreText")) > 40);
-            for (int round = 0; round < 3; round++)
-            {
-                game.ClearBoard();
-                game.Wait(3);
-            }
+            game.WinRounds(3);
             Assert.Contains("sprite newHighScoreSprite", game.Show("resultBubbleImage"));
             Assert.Contains("step18HighScore = " + Number(game.Show("bonusScoreText")), game.Prefs());
 

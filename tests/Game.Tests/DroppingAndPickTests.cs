@@ -22,11 +22,7 @@ namespace Game.Tests
         {
             var game = TestGame.FromTheMap(17, "Dropping");
             Assert.StartsWith("snow", game.Show("snow"));
-            for (int round = 0; round < 3; round++)
-            {
-                game.ClearBoard();
-                game.Wait(3);
-            }
+            game.WinRounds(3);
             game.Wait(12);
             Assert.Equal("Scene: TerrainMapScene", game.Scene());
             string prefs = game.Prefs();

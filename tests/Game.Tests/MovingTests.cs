@@ -6,15 +6,6 @@ namespace Game.Tests
     {
         static float X(string shown) => TestGame.Position(shown).x;
 
-        static void WinRounds(GamePlayer.Player game, int rounds)
-        {
-            for (int round = 0; round < rounds; round++)
-            {
-                game.ClearBoard();
-                game.Wait(3);
-            }
-        }
-
         [Fact]
         public void TheRiverRowsSlideAndThePlayerHopsAfterEachRoundWon()
         {
@@ -24,11 +15,11 @@ namespace Game.Tests
             Assert.True(X(game.Show("row1")) > start);
             Assert.True(X(game.Show("row2")) < -start);
             TestGame.Near(game.Show("riverStone0"), game.Show("player"));
-            WinRounds(game, 1);
+            game.WinRounds(1);
             TestGame.Near(game.Show("riverStone2"), game.Show("player"));
-            WinRounds(game, 1);
+            game.WinRounds(1);
             TestGame.Near(game.Show("riverStone4"), game.Show("player"));
-            WinRounds(game, 1);
+            game.WinRounds(1);
             game.Wait(9);
             Assert.Equal("Scene: TerrainMapScene", game.Scene());
             Assert.Contains("stepRating3 = 1", game.Prefs());
@@ -56,7 +47,7 @@ namespace Game.Tests
             hit.Wait(5);
             Assert.Contains("HITTED DOG", TestGame.Log.ToString());
             Assert.StartsWith("Nothing active", hit.Show("freewayIntroBubble"));
-            WinRounds(hit, 6);
+            hit.WinRounds(6);
             hit.Wait(14);
             Assert.Equal("Scene: TerrainMapScene", hit.Scene());
             Assert.Contains("stepsOpened = 30", hit.Prefs());
@@ -84,7 +75,7 @@ namespace Game.Tests
                 Assert.Equal(b.x, TestGame.Position(game.Show("row1B")).x);
                 Assert.InRange(TestGame.Position(game.Show("row1A")).y, 0.99f, 3.01f);
             }
-            WinRounds(game, 3);
+            game.WinRounds(3);
             game.Wait(9);
             Assert.Equal("Scene: TerrainMapScene", game.Scene());
             Assert.Contains("stepRating32 = 1", game.Prefs());

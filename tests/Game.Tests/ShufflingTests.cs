@@ -12,15 +12,6 @@ namespace Game.Tests
         static string[] Positions(GamePlayer.Player game) =>
             Regex.Matches(game.Cards(), @" at \(([^)]*)\)").Select(m => m.Groups[1].Value).ToArray();
 
-        static void WinRounds(GamePlayer.Player game, int rounds)
-        {
-            for (int round = 0; round < rounds; round++)
-            {
-                game.ClearBoard();
-                game.Wait(3);
-            }
-        }
-
         [Fact]
         public void TheWizardSwapsRowsOnAMissAndTurnsIntoACatWhenBeaten()
         {
@@ -39,7 +30,7 @@ namespace Game.Tests
             var moved = Enumerable.Range(0, before.Length).Where(i => before[i] != after[i]).ToList();
             Assert.All(moved, i => Assert.Equal(before[i].Split(',')[0], after[i].Split(',')[0]));
             Assert.Equal(2, moved.Select(i => before[i].Split(',')[1]).Distinct().Count());
-            WinRounds(game, 3);
+            game.WinRounds(3);
             Assert.Contains("trigger act", game.Show("gandalfToCat"));
             Assert.StartsWith("gBubble1", game.Show("gBubble1"));
             TestGame.Near(game.Show("accessoryTarget0_1"), game.Show("gandalfAccessory0"));
@@ -56,9 +47,9 @@ namespace Game.Tests
             Assert.StartsWith("brainsStuff", game.Show("brainsStuff"));
             Assert.Contains("particles playing", game.Show("electricity0"));
             Assert.DoesNotContain("playing", game.Show("electricity1"));
-            WinRounds(game, 1);
+            game.WinRounds(1);
             Assert.Contains("particles playing", game.Show("electricity1"));
-            WinRounds(game, 2);
+            game.WinRounds(2);
             game.Wait(9);
             Assert.Equal("Scene: LambsScene", game.Scene());
             Assert.StartsWith("lambOutro", game.Show("lambOutro"));
@@ -76,9 +67,9 @@ namespace Game.Tests
             var before = Positions(game);
             game.Wait(8);
             Assert.NotEqual(before, Positions(game));
-            WinRounds(game, 2);
+            game.WinRounds(2);
             game.Wait(8);
-            WinRounds(game, 1);
+            game.WinRounds(1);
             TestGame.Near(game.Show("junkmanStep1"), game.Show("junkman"));
             game.Wait(12);
             Assert.Equal("Scene: TerrainMapScene", game.Scene());
@@ -95,7 +86,7 @@ namespace Game.Tests
                 Assert.StartsWith("Nothing active", game.Show(other));
             for (int miss = 0; miss < 6 && game.Show("boo(Clone)").StartsWith("Nothing"); miss++) game.Miss();
             Assert.StartsWith("boo(Clone)", game.Show("boo(Clone)"));
-            WinRounds(game, 3);
+            game.WinRounds(3);
             TestGame.Near(game.Show("zooStep0"), game.Show("player"));
             game.Wait(12);
             Assert.Equal("Scene: TerrainMapScene", game.Scene());

@@ -23,11 +23,7 @@ namespace Game.Tests
             float start = Lowest(game);
             game.Wait(5);
             Assert.True(Lowest(game) < start);
-            for (int round = 0; round < 3; round++)
-            {
-                game.ClearBoard();
-                game.Wait(3);
-            }
+            game.WinRounds(3);
             game.Wait(6);
             Assert.Equal("Scene: TerrainMapScene", game.Scene());
             Assert.Contains("stepRating23 = 1", game.Prefs());
@@ -73,11 +69,7 @@ namespace Game.Tests
             var game = TestGame.Level("Sliding", 2, 4, new[] { 20, 20, 20 }, new[] { 4, 6, 10 }, new[] { 8, 8, 10 }, new[] { 1, 2, 3 });
             game.Wait(3);
             Assert.Contains("text \"8\"", game.Show("turnsLeftText"));
-            for (int round = 0; round < 3; round++)
-            {
-                game.ClearBoard();
-                game.Wait(3);
-            }
+            game.WinRounds(3);
             game.Wait(9);
             Assert.Equal("Scene: TerrainMapScene", game.Scene());
             Assert.Contains("stepRating23 = 1", game.Prefs());

@@ -14,6 +14,15 @@ namespace Game.Tests
             return game;
         }
 
+        /// <summary>The story's skip button jumps to the scene that its end loads.</summary>
+        static void Skips(string scene, int intro, string button, string next)
+        {
+            var game = Story(scene, intro);
+            game.Tap(button);
+            game.Wait(0.5f);
+            Assert.Equal("Scene: " + next, game.Scene());
+        }
+
         [Fact]
         public void TheOpeningStoryPlaysAndHandsOverToTheTutorial()
         {
@@ -35,10 +44,7 @@ namespace Game.Tests
             Assert.Equal("Scene: Basic20Scene", game.Scene());
             Assert.Contains("numberOfCards0 = 4", game.Prefs());
 
-            var skipped = Story("StartStoryScene", 0);
-            skipped.Tap("skipButton");
-            skipped.Wait(0.5f);
-            Assert.Equal("Scene: Basic20Scene", skipped.Scene());
+            Skips("StartStoryScene", 0, "skipButton", "Basic20Scene");
         }
 
         [Fact]
@@ -54,14 +60,8 @@ namespace Game.Tests
             Assert.Equal("Scene: TerrainMapScene", outro.Scene());
             Assert.Contains("stepsOpened = 8", outro.Prefs());
 
-            var skipIntro = Story("LambsScene", 1);
-            skipIntro.Tap("introSkipButton");
-            skipIntro.Wait(0.5f);
-            Assert.Equal("Scene: Shuffling", skipIntro.Scene());
-            var skipOutro = Story("LambsScene", 0);
-            skipOutro.Tap("outroSkipButton");
-            skipOutro.Wait(0.5f);
-            Assert.Equal("Scene: TerrainMapScene", skipOutro.Scene());
+            Skips("LambsScene", 1, "introSkipButton", "Shuffling");
+            Skips("LambsScene", 0, "outroSkipButton", "TerrainMapScene");
         }
 
         [Fact]
@@ -74,14 +74,8 @@ namespace Game.Tests
             junkyard.Wait(7);
             Assert.Equal("Scene: Sliding", junkyard.Scene());
 
-            var skipWizard = Story("Dumpster", 1);
-            skipWizard.Tap("wizardSkipButton");
-            skipWizard.Wait(0.5f);
-            Assert.Equal("Scene: Shuffling", skipWizard.Scene());
-            var skipJunkyard = Story("Dumpster", 2);
-            skipJunkyard.Tap("junkyardSkipButton");
-            skipJunkyard.Wait(0.5f);
-            Assert.Equal("Scene: Sliding", skipJunkyard.Scene());
+            Skips("Dumpster", 1, "wizardSkipButton", "Shuffling");
+            Skips("Dumpster", 2, "junkyardSkipButton", "Sliding");
         }
 
         [Fact]
@@ -96,14 +90,8 @@ namespace Game.Tests
             truck.Wait(2.5f);
             Assert.Equal("Scene: Sliding", truck.Scene());
 
-            var skipCrossroad = Story("CrossroadScene", 0);
-            skipCrossroad.Tap("skipButton");
-            skipCrossroad.Wait(0.5f);
-            Assert.Equal("Scene: PickCard", skipCrossroad.Scene());
-            var skipTruck = Story("SnowBlowScene", 0);
-            skipTruck.Tap("skipButton");
-            skipTruck.Wait(0.5f);
-            Assert.Equal("Scene: Sliding", skipTruck.Scene());
+            Skips("CrossroadScene", 0, "skipButton", "PickCard");
+            Skips("SnowBlowScene", 0, "skipButton", "Sliding");
         }
 
         [Fact]

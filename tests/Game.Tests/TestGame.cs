@@ -97,5 +97,15 @@ namespace Game.Tests
         {
             while (game.Board().GroupBy(c => c.item).Any(g => g.Count() > 1)) game.MatchPair();
         }
+
+        /// <summary>Clears the board of that many rounds, waiting for each next round to be laid out.</summary>
+        public static void WinRounds(this Player game, int rounds)
+        {
+            for (int round = 0; round < rounds; round++)
+            {
+                game.ClearBoard();
+                game.Wait(3);
+            }
+        }
     }
 }
