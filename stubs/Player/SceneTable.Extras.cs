@@ -26,7 +26,9 @@ namespace GamePlayer
             map.pages = Objs("page", 4);
             map.steps = Enumerable.Range(0, 41).Select(i =>
             {
-                var step = ButtonTo("Step" + i, map.pages[Math.Min(Math.Max(i - 1, 0) / 10, 3)], map, "Step" + i, i);
+                // The rewarded ad buttons look for their label every frame, so their steps stay active on every page.
+                var page = rewardedAdSteps.Contains(i) ? null : map.pages[Math.Min(Math.Max(i - 1, 0) / 10, 3)];
+                var step = ButtonTo("Step" + i, page, map, "Step" + i, i);
                 Add<Image>(step.gameObject);
                 return step.gameObject;
             }).ToArray();

@@ -124,6 +124,8 @@ namespace Game.Tests
             Assert.Contains("does not respond", game.Show("inactiveBoosterButton"));
             for (int miss = 0; miss < 3; miss++) game.Miss();
             Assert.DoesNotContain("does not respond", game.Show("inactiveBoosterButton"));
+            for (int tick = 0; tick < 10 && !game.Show("inactiveBoosterButton").Contains("image getBoosterImage"); tick++) game.Wait(0.1f);
+            Assert.Contains("image getBoosterImage", game.Show("inactiveBoosterButton"));
             game.Tap("inactiveBoosterButton");
             Assert.Contains("Ad shown", TestGame.Log.ToString());
             game.Wait(0.5f);
