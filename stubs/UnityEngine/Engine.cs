@@ -37,8 +37,8 @@ namespace UnityEngine
         internal static float deltaTime = FrameTime;
         internal static float time => (float)Now;
         static double Now => frames / 60.0;
-        internal static string guiText;
-        public static string GuiText => guiText;
+        /// <summary>The text that GUI.TextArea drew last.</summary>
+        public static string GuiText { get; internal set; }
         public static IEnumerable<GameObject> SceneObjects => objects.Where(o => o.InScene).ToList();
 
         public static void Reset()
@@ -47,7 +47,7 @@ namespace UnityEngine
             objects.Clear(); behaviours.Clear(); invocations.Clear(); routines.Clear(); doomed.Clear(); callbacks.Clear();
             frames = fixedSteps = 0;
             deltaTime = FrameTime;
-            pendingScene = SceneName = guiText = null;
+            pendingScene = SceneName = GuiText = null;
             quitRequested = false;
             Application.ClearLogListeners();
             PlayerPrefs.Load();

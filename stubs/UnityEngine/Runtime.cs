@@ -113,7 +113,7 @@ namespace UnityEngine
     {
         public static string TextArea(Rect position, string text)
         {
-            Engine.guiText = text;
+            Engine.GuiText = text;
             return text;
         }
     }
