@@ -1,6 +1,6 @@
 // The scene table's entries for the parts that no level scene holds: the older map (MapScene), which
-// nothing in the game loads; the level menu (LevelOpener) and the trailer (TrailerController), each
-// started by its name.
+// nothing in the game loads; the page switcher (MapPageController), the level menu (LevelOpener) and
+// the trailer (TrailerController), each started by its name.
 using System;
 using System.Linq;
 using UnityEngine;
@@ -26,9 +26,7 @@ namespace GamePlayer
             map.pages = Objs("page", 4);
             map.steps = Enumerable.Range(0, 41).Select(i =>
             {
-                // The rewarded ad buttons look for their label every frame, so their steps stay active on every page.
-                var page = rewardedAdSteps.Contains(i) ? null : map.pages[Math.Min(Math.Max(i - 1, 0) / 10, 3)];
-                var step = ButtonTo("Step" + i, page, map, "Step" + i, i);
+                var step = ButtonTo("Step" + i, map.pages[Math.Min(Math.Max(i - 1, 0) / 10, 3)], map, "Step" + i, i);
                 Add<Image>(step.gameObject);
                 return step.gameObject;
             }).ToArray();
@@ -38,7 +36,7 @@ namespace GamePlayer
             map.storySprites = Enumerable.Range(0, 9).Select(i => new Sprite { name = "story" + i }).ToArray();
             var ads = rewardedAdSteps.Select(i =>
             {
-                var ad = Make<UnityAdsRewardedButton>("rewardedAd" + i);
+                var ad = Add<UnityAdsRewardedButton>(map.steps[i]);
                 ad.adStep = i;
                 ad.adButton = map.steps[i].GetComponent<Button>();
                 Make<ChestSpinner>("chest" + i, map.steps[i]);
@@ -48,7 +46,15 @@ namespace GamePlayer
                 return ad;
             }).ToArray();
             (map.unityAds1, map.unityAds2, map.unityAds3, map.unityAds4) = (ads[0], ads[1], ads[2], ads[3]);
-            Make<MapPageController>("MapPageController").pages = map.pages;
+        }
+
+        static void MapPageController()
+        {
+            var paging = Make<MapPageController>("MapPageController");
+            paging.pages = Objs("page", 4, null, false);
+            paging.pages[0].SetActive(true);
+            paging.rightButton = ButtonTo("rightButton", null, paging, "RightButtonPushed").gameObject;
+            paging.leftButton = ButtonTo("leftButton", null, paging, "LeftButtonPushed").gameObject;
         }
 
         static void LevelOpener()

@@ -32,6 +32,7 @@ namespace GamePlayer
             ["SnowBlowScene"] = SnowBlowScene,
             ["EndScene"] = EndScene,
             ["MapScene"] = MapScene,
+            ["MapPageController"] = MapPageController,
             ["LevelOpener"] = LevelOpener,
             ["TrailerController"] = TrailerController,
         };

@@ -8,13 +8,14 @@ namespace Game.Tests
         [Fact]
         public void TheOlderMapTurnsPagesWalksToLevelsStoriesAndRewardedAds()
         {
-            var game = TestGame.Start("MapScene", ("playerStep", 2), ("stepsOpened", 8));
+            var game = TestGame.Start("MapScene", ("playerStep", 15), ("stepsOpened", 16));
             game.Wait(1);
-            Assert.StartsWith("page0", game.Show("page0"));
-            game.Tap("rightButton");
-            Assert.StartsWith("page1", game.Show("page1"));
-            Assert.StartsWith("Nothing active", game.Show("page0"));
+            Assert.StartsWith("Step19", game.Show("Step19"));
+            Assert.StartsWith("Nothing active", game.Show("Step7"));
             game.Tap("leftButton");
+            Assert.StartsWith("Step7", game.Show("Step7"));
+            Assert.StartsWith("Nothing active", game.Show("Step19"));
+            Assert.StartsWith("Nothing active", game.Show("page1"));
             game.Tap("Step1");
             game.Wait(4);
             Assert.Equal("Scene: Basic20Scene", game.Scene());
@@ -45,6 +46,20 @@ namespace Game.Tests
             Assert.Equal("Scene: Sliding", game.Scene());
             Assert.Contains("specialities2 = 0", game.Prefs());
             Assert.Contains("restrictions2 = 0", game.Prefs());
+        }
+
+        [Fact]
+        public void ThePageSwitcherShowsOnePageAndRefusesToLeaveTheEnds()
+        {
+            var game = TestGame.Start("MapPageController");
+            Assert.Contains("does not respond", game.Tap("leftButton"));
+            for (int page = 1; page < 4; page++) game.Tap("rightButton");
+            Assert.StartsWith("page3", game.Show("page3"));
+            Assert.StartsWith("Nothing active", game.Show("page2"));
+            Assert.Contains("does not respond", game.Tap("rightButton"));
+            game.Tap("leftButton");
+            Assert.StartsWith("page2", game.Show("page2"));
+            Assert.StartsWith("Nothing active", game.Show("page3"));
         }
 
         [Fact]
