@@ -230,6 +230,7 @@ public class UnityAdsButton : MonoBehaviour
                 else
                 {
                     AdToggle(false, false, true);
+                    ready = false;
                 }
             }
 
@@ -251,6 +252,7 @@ public class UnityAdsButton : MonoBehaviour
             Debug.Log("NO INTERNET");
 
             AdToggle(false, true, false);
+            ready = false;
         }
 
         if (string.IsNullOrEmpty(zoneId))

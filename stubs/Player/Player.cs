@@ -144,6 +144,10 @@ namespace GamePlayer
                                 string.Concat(a.ints.Select(kv => " " + kv.Key + "=" + kv.Value)) +
                                 (a.lastTrigger == null ? "" : " trigger " + a.lastTrigger)); break;
                         case DebugStuff.ConsoleToGUI when Engine.GuiText != null: parts.Add("text area \"" + Engine.GuiText.Replace("\n", "\\n") + "\""); break;
+                        case CanvasScaler scaler: parts.Add($"scale factor {scaler.scaleFactor:0.###}"); break;
+                        case Camera camera: parts.Add($"field of view {camera.fieldOfView:0.###}"); break;
+                        case Light light: parts.Add($"light intensity {light.intensity:0.###}"); break;
+                        case Behaviour behaviour when !behaviour.enabled: parts.Add(behaviour.GetType().Name + " disabled"); break;
                     }
                 }
                 lines.Add(string.Join(", ", parts));

@@ -110,6 +110,7 @@ namespace GamePlayer
             Add<GameSceneADs>(drop.gameObject);
             Columns(drop, "card20Spots", 4);
             Columns(drop, "cardSpots", 10);
+            Obj("snow", null, false);
         }
 
         static void PickCard()

@@ -11,7 +11,7 @@ namespace GamePlayer
         static GameObject Mover(GameObject go)
         {
             Add<RowMover>(go);
-            Make<HitPoint>("hitPoint", go);
+            Make<HitPoint>("hitPoint", go).transform.position = go.transform.position;
             return go;
         }
 

@@ -49,6 +49,8 @@ namespace GamePlayer
             story.w2 = Make<WheelSpinner>("w2", story.gameObject);
             story.w1.enabled = story.w2.enabled = false;
             story.cam = Obj("cam");
+            story.camTiltPos2 = Obj("camTiltPos2");
+            story.camTiltPos2.transform.rotation = Quaternion.Euler(-20f, 0f, 0f);
             story.camTarget = Obj("camTarget", null, true, 2f, 0f);
             story.boy = Animated("boy", null, true, 0f, -1f);
             story.boyTarget1 = Obj("boyTarget1", null, true, 0.6f, -1f);
@@ -92,7 +94,7 @@ namespace GamePlayer
             outro.player = Animated("outroPlayer", outro.gameObject);
             outro.pTargets = Path("outroPlayerTarget", outro.gameObject, (0f, 0f), (3f, 0f), (5f, 0f));
             outro.lion = Animated("lion", outro.gameObject, true, 12f, 0f);
-            outro.lionTarget = Obj("lionTarget", outro.gameObject, true, 9f, 0f);
+            outro.lionTarget = Obj("lionTarget", outro.gameObject, true, 7f, 0f);
             outro.cam = Make<Camera>("outroCam", outro.gameObject).gameObject;
             outro.lBubble = Obj("lBubble", outro.gameObject, false);
             outro.pBubble = Obj("pBubble", outro.gameObject, false);
@@ -124,7 +126,7 @@ namespace GamePlayer
             junkyard.cam = Make<Camera>("junkyardCam", junkyard.gameObject).gameObject;
             junkyard.player = Obj("junkyardPlayer", junkyard.gameObject);
             junkyard.pTargets = Path("junkyardPlayerTarget", junkyard.gameObject, (1f, 0f), (2f, 0f), (5f, 0f));
-            junkyard.truck = Obj("junkyardTruck", junkyard.gameObject, true, 20f, 1f);
+            junkyard.truck = Obj("junkyardTruck", junkyard.gameObject, true, 52f, 1f);
             junkyard.truckTargets = Path("junkyardTruckTarget", junkyard.gameObject, (6f, 1f));
             junkyard.junkMan = Animated("junkMan", junkyard.gameObject, true, 6f, 1f);
             junkyard.junkManTargets = Path("junkManTarget", junkyard.gameObject, (5f, 0.5f), (4f, 0f));

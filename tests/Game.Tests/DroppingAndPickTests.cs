@@ -80,7 +80,8 @@ namespace Game.Tests
             turns.Miss();
             Assert.DoesNotContain("does not respond", turns.Show("inactiveBoosterButton"));
             turns.Tap("inactiveBoosterButton");
-            Assert.Contains("No active button card", turns.TapCard(0) + turns.Tap("card 0"));
+            turns.TapCard(0);
+            Assert.Matches(@"^card 0: \S+ down", turns.Cards());
             turns.Wait(0.5f);
             Assert.Contains("text \"8\"", turns.Show("turnsLeftText"));
             turns.MatchPair();

@@ -110,6 +110,13 @@ namespace Game.Tests
 
             var offline = Map(AtTheChest);
             offline.Net(false);
+            offline.Wait(0.1f);
+            Assert.Contains("ChestSpinner disabled", offline.Show("chest9"));
+            offline.Net(true);
+            offline.Wait(0.1f);
+            Assert.DoesNotContain("disabled", offline.Show("chest9"));
+            Assert.DoesNotContain("does not respond", offline.Show("Step9"));
+            offline.Net(false);
             offline.Tap("Step9");
             offline.Wait(2);
             Assert.StartsWith("adBubble2", offline.Show("adBubble2"));

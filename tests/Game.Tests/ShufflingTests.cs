@@ -30,6 +30,8 @@ namespace Game.Tests
             var moved = Enumerable.Range(0, before.Length).Where(i => before[i] != after[i]).ToList();
             Assert.All(moved, i => Assert.Equal(before[i].Split(',')[0], after[i].Split(',')[0]));
             Assert.Equal(2, moved.Select(i => before[i].Split(',')[1]).Distinct().Count());
+            var rows = Enumerable.Range(1, 4).Select(r => TestGame.Position(game.Show("row" + r))).ToList();
+            Assert.All(game.Show("Shot2(Clone)").Split('\n'), ray => Assert.Contains(rows, row => row == TestGame.Position(ray)));
             game.WinRounds(3);
             Assert.Contains("trigger act", game.Show("gandalfToCat"));
             Assert.StartsWith("gBubble1", game.Show("gBubble1"));

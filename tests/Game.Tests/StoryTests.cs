@@ -56,7 +56,10 @@ namespace Game.Tests
             Assert.Equal("Scene: Shuffling", intro.Scene());
 
             var outro = Story("LambsScene", 0);
-            outro.Wait(12);
+            outro.Wait(5);
+            Assert.StartsWith("lBubble", outro.Show("lBubble"));
+            Assert.Contains("viiva=true", outro.Show("lion"));
+            outro.Wait(7);
             Assert.Equal("Scene: TerrainMapScene", outro.Scene());
             Assert.Contains("stepsOpened = 8", outro.Prefs());
 
@@ -71,7 +74,10 @@ namespace Game.Tests
             wizard.Wait(23);
             Assert.Equal("Scene: Shuffling", wizard.Scene());
             var junkyard = Story("Dumpster", 2);
-            junkyard.Wait(7);
+            junkyard.Wait(5.25f);
+            Assert.StartsWith("brakeLight0", junkyard.Show("brakeLight0"));
+            Assert.Contains("trashCan at (3.00, 0.00", junkyard.Show("trashCan"));
+            junkyard.Wait(6);
             Assert.Equal("Scene: Sliding", junkyard.Scene());
 
             Skips("Dumpster", 1, "wizardSkipButton", "Shuffling");
