@@ -885,7 +885,7 @@ public class BasicScene : MonoBehaviour
 
             }
         }
-        else if (mode == "turns" && !gameEnded && blink)
+        else if (mode == "turns" && !gameEnded && (blink || turnsLeftText.color == Color.red))
         {
             turnsLeftText.color = Color.black;
             turnsLeftText.gameObject.SetActive(true);

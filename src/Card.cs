@@ -36,8 +36,6 @@ public class Card : MonoBehaviour
         button = gameObject.GetComponentInParent<Button>();
         anim = gameObject.GetComponentInParent<Animator>();
         enabled = true;
-        // Uses the frame time at Start once, so each slide frame moves this fixed distance.
-        step = speed * Time.deltaTime;
         theme = PlayerPrefs.GetInt("theme");
     }
 
@@ -45,6 +43,7 @@ public class Card : MonoBehaviour
     {
         if (slide)
         {
+            step = speed * Time.deltaTime;
             gameObject.GetComponentInParent<Button>().gameObject.transform.position = Vector3.MoveTowards(gameObject.GetComponentInParent<Button>().gameObject.transform.position, target, step);
 
             if (gameObject.GetComponentInParent<Button>().gameObject.transform.position == target)

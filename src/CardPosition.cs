@@ -18,12 +18,12 @@ public class CardPosition : MonoBehaviour
     {
         slide = false;
         slideToGO = false;
-        // Slide and SlideToGO replace this default step with their own speed.
-        step = speed * Time.deltaTime;
     }
 
     void Update()
     {
+        // Slide and SlideToGO replace the default speed with their own.
+        step = speed * Time.deltaTime;
         if (slide)
         {
             gameObject.transform.position = Vector3.MoveTowards(gameObject.transform.position, target, step);
@@ -55,14 +55,14 @@ public class CardPosition : MonoBehaviour
     {
         target = targeted;
         slide = true;
-        step = newSpeed * Time.deltaTime;
+        speed = newSpeed;
     }
 
     public void SlideToGO(GameObject targeted, float newSpeed)
     {
         targetGO = targeted;
         slideToGO = true;
-        step = newSpeed * Time.deltaTime;
+        speed = newSpeed;
     }
 
 }

@@ -17,7 +17,7 @@ public class CatController : MonoBehaviour {
 		if (counter <= 0)
 		{
 			anim.SetBool ("look", true);
-			this.Invoke ("Continue", 2);
+			if (!IsInvoking("Continue")) this.Invoke ("Continue", 2);
 		}
 
 		else

@@ -182,7 +182,7 @@ public class CountdownTimer : MonoBehaviour
 
 
             }
-            else if (blink)
+            else if (blink || text.color == Color.red)
             {
                 text.color = Color.black;
                 text.gameObject.SetActive(true);

@@ -17,7 +17,7 @@ public class CrocodileController : MonoBehaviour {
 		if (counter <= 0)
 		{
 			anim.SetBool ("move", true);
-			this.Invoke ("Continue", 2);
+			if (!IsInvoking("Continue")) this.Invoke ("Continue", 2);
 		}
 
 		else

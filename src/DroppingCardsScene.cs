@@ -305,7 +305,7 @@ public class DroppingCardsScene : MonoBehaviour
         }
 
 
-        else if (mode == "turns" && !gameEnded && blink)
+        else if (mode == "turns" && !gameEnded && (blink || turnsLeftText.color == Color.red))
         {
             turnsLeftText.color = Color.black;
             turnsLeftText.gameObject.SetActive(true);

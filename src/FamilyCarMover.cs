@@ -325,7 +325,7 @@ public class FamilyCarMover : MonoBehaviour
 
 
         // Compares only the x part of the two quaternions, not the angle between them.
-        if (cam.transform.rotation.x - camTiltPos2.transform.rotation.x < 0.1f && camTiltEnabled)
+        if (Mathf.Abs(cam.transform.rotation.x - camTiltPos2.transform.rotation.x) < 0.1f && camTiltEnabled)
         {
             
             camTiltEnabled = false;

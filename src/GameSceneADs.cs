@@ -29,7 +29,7 @@ public class GameSceneADs : MonoBehaviour {
 	}
 	
 	public bool IsAdReady() {
-		if (Advertisement.IsReady()) {
+		if (Advertisement.IsReady(zoneId)) {
 			Debug.Log("AD ready");
 			return true;
 		} else {
@@ -41,7 +41,7 @@ public class GameSceneADs : MonoBehaviour {
 	public void OpenAD() {
 		// Both the ad and a verified network connection are required; otherwise the game continues
 		// at once with the failure code 0.
-		if (Advertisement.IsReady() && InternetReachabilityVerifier.Instance.status == InternetReachabilityVerifier.Status.NetVerified) {
+		if (Advertisement.IsReady(zoneId) && InternetReachabilityVerifier.Instance.status == InternetReachabilityVerifier.Status.NetVerified) {
 			Advertisement.Show(zoneId, options);
 		} else {
 			gameManager.ContinueGame(0);

@@ -18,7 +18,7 @@ public class HedgehogController : MonoBehaviour {
 	void Update () {
 		if (counter <= 0) {
 			anim.SetBool("hide", true);
-			Invoke ("Continue", 2f);
+			if (!IsInvoking("Continue")) Invoke ("Continue", 2f);
 		} else {
 			counter --;
 		}

@@ -268,8 +268,6 @@ public class MapController : MonoBehaviour
         else if (PlayerPrefs.GetInt("NextScene") == 11)
         {
             PlayerPrefs.SetInt("NextScene", 0);
-            // LoadStep0, LoadStep5 and LoadStep24 also start a walk, but with the map hidden and
-            // MovingInMap never scheduled here the walk never runs.
             LoadStep0();
             playerStep = nextPlayerStep;
             gameManager.LoadLevel(nextLevel, numberOfCards, numberOfAnimals, playerStep,
@@ -398,7 +396,6 @@ public class MapController : MonoBehaviour
         theme = 1;
         readyToShowStory = true;
         nextLevel = "Basic20Scene";
-        MovePlayerToCurrentStep();
     }
 
     private void LoadStep5()
@@ -412,7 +409,6 @@ public class MapController : MonoBehaviour
         theme = 1;
         readyToShowStory = true;
         nextLevel = "PickCard";
-        MovePlayerToCurrentStep();
     }
     private void LoadStep24()
     {
@@ -426,7 +422,6 @@ public class MapController : MonoBehaviour
         theme = 3;
         readyToShowStory = true;
         nextLevel = "Sliding";
-        MovePlayerToCurrentStep();
     }
 
     /// <summary>
@@ -437,6 +432,7 @@ public class MapController : MonoBehaviour
     public void Step0()
     {
         buttonClickSound.Play();
+        readyToStartLevel = false;
         LoadStep0();
         readyToShowStory = true;
         MovePlayerToCurrentStep();
@@ -462,6 +458,7 @@ public class MapController : MonoBehaviour
     public void Step2()
     {
         buttonClickSound.Play();
+        readyToStartLevel = false;
         nextPlayerStep = 2;
         MovePlayerToCurrentStep();
     }
@@ -469,6 +466,7 @@ public class MapController : MonoBehaviour
     public void Step3()
     {
         buttonClickSound.Play();
+        readyToStartLevel = false;
         special = 2;
         nextPlayerStep = 3;
         iterations = 3;
@@ -485,6 +483,7 @@ public class MapController : MonoBehaviour
     public void Step4()
     {
         buttonClickSound.Play();
+        readyToStartLevel = false;
         nextPlayerStep = 4;
         theme = 1;
         MovePlayerToCurrentStep();
@@ -493,6 +492,7 @@ public class MapController : MonoBehaviour
     public void Step5()
     {
         buttonClickSound.Play();
+        readyToStartLevel = false;
         LoadStep5();
         readyToShowStory = true;
         MovePlayerToCurrentStep();
@@ -501,6 +501,7 @@ public class MapController : MonoBehaviour
     public void Step6()
     {
         buttonClickSound.Play();
+        readyToStartLevel = false;
         nextPlayerStep = 6;
         theme = 1;
         MovePlayerToCurrentStep();
@@ -509,6 +510,7 @@ public class MapController : MonoBehaviour
     public void Step7()
     {
         buttonClickSound.Play();
+        readyToStartLevel = false;
         //Ads
         special = 0;
         nextPlayerStep = 7;
@@ -519,6 +521,7 @@ public class MapController : MonoBehaviour
     public void Step8()
     {
         buttonClickSound.Play();
+        readyToStartLevel = false;
         nextPlayerStep = 8;
         theme = 1;
         MovePlayerToCurrentStep();
@@ -527,6 +530,7 @@ public class MapController : MonoBehaviour
     public void Step9()
     {
         buttonClickSound.Play();
+        readyToStartLevel = false;
         LoadStep9();
         readyToShowStory = true;
         MovePlayerToCurrentStep();
@@ -535,6 +539,7 @@ public class MapController : MonoBehaviour
     public void Step10()
     {
         buttonClickSound.Play();
+        readyToStartLevel = false;
         nextPlayerStep = 10;
         theme = 1;
         MovePlayerToCurrentStep();
@@ -543,6 +548,7 @@ public class MapController : MonoBehaviour
     public void Step11()
     {
         buttonClickSound.Play();
+        readyToStartLevel = false;
         nextPlayerStep = 11;
         theme = 2;
         MovePlayerToCurrentStep();
@@ -551,6 +557,7 @@ public class MapController : MonoBehaviour
     public void Step12()
     {
         buttonClickSound.Play();
+        readyToStartLevel = false;
         special = 0;
         nextPlayerStep = 12;
         iterations = 3;
@@ -580,6 +587,7 @@ public class MapController : MonoBehaviour
     public void Step14()
     {
         buttonClickSound.Play();
+        readyToStartLevel = false;
         nextPlayerStep = 14;
         theme = 2;
         MovePlayerToCurrentStep();
@@ -588,6 +596,7 @@ public class MapController : MonoBehaviour
     public void Step15()
     {
         buttonClickSound.Play();
+        readyToStartLevel = false;
         LoadStep15();
         readyToShowStory = true;
         MovePlayerToCurrentStep();
@@ -596,6 +605,7 @@ public class MapController : MonoBehaviour
     public void Step16()
     {
         buttonClickSound.Play();
+        readyToStartLevel = false;
         nextPlayerStep = 16;
         theme = 2;
         MovePlayerToCurrentStep();
@@ -604,6 +614,7 @@ public class MapController : MonoBehaviour
     public void Step17()
     {
         buttonClickSound.Play();
+        readyToStartLevel = false;
         special = 1;
         nextPlayerStep = 17;
         iterations = 3;
@@ -619,6 +630,7 @@ public class MapController : MonoBehaviour
     public void Step18()
     {
         buttonClickSound.Play();
+        readyToStartLevel = false;
         nextPlayerStep = 18;
         theme = 2;
         MovePlayerToCurrentStep();
@@ -627,6 +639,7 @@ public class MapController : MonoBehaviour
     public void Step19()
     {
         buttonClickSound.Play();
+        readyToStartLevel = false;
         nextPlayerStep = 19;
         readyToShowStory = true;
         MovePlayerToCurrentStep();
@@ -635,6 +648,7 @@ public class MapController : MonoBehaviour
     public void Step20()
     {
         buttonClickSound.Play();
+        readyToStartLevel = false;
         nextPlayerStep = 20;
         theme = 2;
         MovePlayerToCurrentStep();
@@ -643,6 +657,7 @@ public class MapController : MonoBehaviour
     public void Step21()
     {
         buttonClickSound.Play();
+        readyToStartLevel = false;
         nextPlayerStep = 21;
         theme = 3;
         MovePlayerToCurrentStep();
@@ -666,6 +681,7 @@ public class MapController : MonoBehaviour
     public void Step23()
     {
         buttonClickSound.Play();
+        readyToStartLevel = false;
         LoadStep23();
         readyToShowStory = true;
         MovePlayerToCurrentStep();
@@ -674,6 +690,7 @@ public class MapController : MonoBehaviour
     public void Step24()
     {
         buttonClickSound.Play();
+        readyToStartLevel = false;
         LoadStep24();
         readyToShowStory = true;
         MovePlayerToCurrentStep();
@@ -682,6 +699,7 @@ public class MapController : MonoBehaviour
     public void Step25()
     {
         buttonClickSound.Play();
+        readyToStartLevel = false;
         nextPlayerStep = 25;
         theme = 3;
         MovePlayerToCurrentStep();
@@ -690,6 +708,7 @@ public class MapController : MonoBehaviour
     public void Step26()
     {
         buttonClickSound.Play();
+        readyToStartLevel = false;
         nextPlayerStep = 26;
         theme = 3;
         MovePlayerToCurrentStep();
@@ -698,6 +717,7 @@ public class MapController : MonoBehaviour
     public void Step27()
     {
         buttonClickSound.Play();
+        readyToStartLevel = false;
         special = 2;
         nextPlayerStep = 27;
         iterations = 6;
@@ -715,6 +735,7 @@ public class MapController : MonoBehaviour
     public void Step28()
     {
         buttonClickSound.Play();
+        readyToStartLevel = false;
         nextPlayerStep = 28;
         readyToShowStory = true;
         MovePlayerToCurrentStep();
@@ -723,6 +744,7 @@ public class MapController : MonoBehaviour
     public void Step29()
     {
         buttonClickSound.Play();
+        readyToStartLevel = false;
         nextPlayerStep = 29;
         theme = 3;
         MovePlayerToCurrentStep();
@@ -731,6 +753,7 @@ public class MapController : MonoBehaviour
     public void Step30()
     {
         buttonClickSound.Play();
+        readyToStartLevel = false;
         nextPlayerStep = 30;
         theme = 3;
         MovePlayerToCurrentStep();
@@ -739,6 +762,7 @@ public class MapController : MonoBehaviour
     public void Step31()
     {
         buttonClickSound.Play();
+        readyToStartLevel = false;
         nextPlayerStep = 31;
         theme = 4;
         MovePlayerToCurrentStep();
@@ -762,6 +786,7 @@ public class MapController : MonoBehaviour
     public void Step33()
     {
         buttonClickSound.Play();
+        readyToStartLevel = false;
         nextPlayerStep = 33;
         theme = 4;
         MovePlayerToCurrentStep();
@@ -790,6 +815,7 @@ public class MapController : MonoBehaviour
     public void Step36()
     {
         buttonClickSound.Play();
+        readyToStartLevel = false;
         nextPlayerStep = 36;
         MovePlayerToCurrentStep();
     }
@@ -798,6 +824,7 @@ public class MapController : MonoBehaviour
     public void Step37()
     {
         buttonClickSound.Play();
+        readyToStartLevel = false;
         //Ads
         nextPlayerStep = 37;
         readyToShowStory = true;
@@ -807,6 +834,7 @@ public class MapController : MonoBehaviour
     public void Step38()
     {
         buttonClickSound.Play();
+        readyToStartLevel = false;
         LoadStep38();
         readyToShowStory = true;
         MovePlayerToCurrentStep();
@@ -815,6 +843,7 @@ public class MapController : MonoBehaviour
     public void Step39()
     {
         buttonClickSound.Play();
+        readyToStartLevel = false;
         nextPlayerStep = 39;
         theme = 4;
         MovePlayerToCurrentStep();
@@ -823,6 +852,7 @@ public class MapController : MonoBehaviour
     public void Step40()
     {
         buttonClickSound.Play();
+        readyToStartLevel = false;
         LoadStep40();
         readyToShowStory = true;
         MovePlayerToCurrentStep();
@@ -988,12 +1018,11 @@ public class MapController : MonoBehaviour
         }
 
         pages[currentPage].SetActive(true);
-        // When there is only one page the right arrow stays enabled, since the first branch wins.
         if (currentPage == 0)
         {
             leftButton.GetComponent<Button>().interactable = false;
         }
-        else if (currentPage + 1 == pages.Length)
+        if (currentPage + 1 == pages.Length)
         {
             rightButton.GetComponent<Button>().interactable = false;
         }

@@ -14,13 +14,13 @@ public class MapPageController : MonoBehaviour
 
     void Start()
     {
-        // currentPage always starts at 0, so the first branch always runs and only the left arrow
-        // is disabled here.
+        // currentPage always starts at 0, so the left arrow is disabled here, and the right one too
+        // when there is only one page.
         if (currentPage == 0)
         {
             leftButton.GetComponent<Button>().interactable = false;
         }
-        else if (currentPage + 1 == pages.Length)
+        if (currentPage + 1 == pages.Length)
         {
             rightButton.GetComponent<Button>().interactable = false;
         }

@@ -15,12 +15,11 @@ public class MonkeyController : MonoBehaviour
 
     void Update()
     {
-        // While waiting for Continue the counter stays at 0, so Invoke is queued again every
-        // frame; each queued call clears the smile and resets the counter.
+        // While waiting for Continue the counter stays at 0, so Continue is queued only once.
         if (counter <= 0)
         {
             anim.SetBool("smile", true);
-            Invoke("Continue", 2f);
+            if (!IsInvoking("Continue")) Invoke("Continue", 2f);
         }
         else
         {

@@ -188,7 +188,7 @@ public class MovingPackScene : MonoBehaviour
                 }
             }
         }
-        else if (mode == "turns" && !gameEnded && blink)
+        else if (mode == "turns" && !gameEnded && (blink || turnsLeftText.color == Color.red))
         {
             turnsLeftText.color = Color.black;
             turnsLeftText.gameObject.SetActive(true);

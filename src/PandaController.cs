@@ -15,7 +15,7 @@ public class PandaController : MonoBehaviour {
 		if(counter <= 0)
 		{
 			anim.SetBool ("eat", true);
-			Invoke ("Continue", 2.0f);
+			if (!IsInvoking("Continue")) Invoke ("Continue", 2.0f);
 		}
 		else
 		{

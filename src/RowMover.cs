@@ -20,13 +20,11 @@ public class RowMover : MonoBehaviour {
     void Start () {
         slide = false;
         slideToGO = false;
-        // step is one frame's distance, fixed when set from that frame's deltaTime. Later frames
-        // reuse it, so actual speed follows the frame rate.
-        step = speed * Time.deltaTime;
     }
 	
 	// Update is called once per frame
 	void Update () {
+        step = speed * Time.deltaTime;
         if(slide)
         {
             this.gameObject.transform.position = Vector3.MoveTowards(this.gameObject.transform.position, target, step);
@@ -55,7 +53,7 @@ public class RowMover : MonoBehaviour {
     {
         target = targeted;
         slide = true;
-        step = newSpeed * Time.deltaTime;
+        speed = newSpeed;
     }
 
     public void SlideToGO(GameObject targeted, float newSpeed)
@@ -65,7 +63,7 @@ public class RowMover : MonoBehaviour {
         {
             targetGO = targeted;
             slideToGO = true;
-            step = newSpeed * Time.deltaTime;
+            speed = newSpeed;
         }
         
     }

@@ -248,7 +248,7 @@ public class ShufflingCardsScene : MonoBehaviour
                 }
             }
         }
-        else if ( (mode == "turns") &&  (!gameEnded) && (blink) )
+        else if ( (mode == "turns") &&  (!gameEnded) && (blink || turnsLeftText.color == Color.red) )
         {
             turnsLeftText.color = Color.black;
             turnsLeftText.gameObject.SetActive(true);
@@ -1763,7 +1763,7 @@ public class ShufflingCardsScene : MonoBehaviour
         boo.GetComponent<StuffThrower>().targets[0] = booTarget1;
         // Picks a random second target for the thrown object. The first target is always
         // booTarget1.
-        boo.GetComponent<StuffThrower>().targets[1] = booTargets[Random.Range(0, booTargets.Length - 1)];
+        boo.GetComponent<StuffThrower>().targets[1] = booTargets[Random.Range(0, booTargets.Length)];
         boo.GetComponent<StuffThrower>().enabled = true;
 
         monkey.GetComponent<Animator>().SetBool("throw", false);

@@ -71,7 +71,7 @@ public class TruckController : MonoBehaviour
             if (Vector3.Distance(transform.position, target.transform.position) < 0.2f)
             {
                 Debug.Log("In Target");
-                enabled = false;
+                thisEnabled = false;
                 EndThisScene();
             }
             else

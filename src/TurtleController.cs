@@ -19,7 +19,7 @@ public class TurtleController : MonoBehaviour {
         if (counter <= 0)
         {
             anim.SetBool("act", true);
-            Invoke("Continue", 2f);
+            if (!IsInvoking("Continue")) Invoke("Continue", 2f);
         }
         else
             counter--;

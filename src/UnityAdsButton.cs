@@ -186,7 +186,7 @@ public class UnityAdsButton : MonoBehaviour
             {
                 Debug.Log("Unity ADs Initialized");
 
-                if (Advertisement.IsReady () == true)
+                if (Advertisement.IsReady (zoneId) == true)
                 {
                     // The ready flag runs this block once per ready transition instead of every
                     // frame.
@@ -291,9 +291,9 @@ public class UnityAdsButton : MonoBehaviour
         playerStep = PlayerPrefs.GetInt("playerStep");
 
 
-        if (Advertisement.IsReady() == true && InternetReachabilityVerifier.Instance.status == InternetReachabilityVerifier.Status.NetVerified)
+        if (Advertisement.IsReady(zoneId) == true && InternetReachabilityVerifier.Instance.status == InternetReachabilityVerifier.Status.NetVerified)
         {
-            if (Advertisement.IsReady() == true)
+            if (Advertisement.IsReady(zoneId) == true)
             {
                 if (PlayerPrefs.GetInt("adintro1") == 0)
                     PlayerPrefs.SetInt("adintro1", 1);
@@ -325,7 +325,7 @@ public class UnityAdsButton : MonoBehaviour
     {
         adBreakBubble.SetActive(false);
 
-        if (Advertisement.IsReady() == true && InternetReachabilityVerifier.Instance.status == InternetReachabilityVerifier.Status.NetVerified)
+        if (Advertisement.IsReady(zoneId) == true && InternetReachabilityVerifier.Instance.status == InternetReachabilityVerifier.Status.NetVerified)
             Advertisement.Show(zoneId, options);
         else
         {
@@ -340,7 +340,9 @@ public class UnityAdsButton : MonoBehaviour
     {
         terrainMapController.adBubble2.gameObject.gameObject.SetActive(false);
         showingTimedAd = false;
-        terrainMapController.canvas.SetActive(true);
+        if (PlayerPrefs.GetInt("mapMusic") == 0)
+            terrainMapController.music = 0;
+        terrainMapController.ActivateCanvas();
         terrainMapController.EnableAllButtons();
 
     }

@@ -49,7 +49,7 @@ public class UnityAdsRewardedButton : MonoBehaviour
 
 
 
-        if (Advertisement.IsReady() == true && enabled == true)
+        if (Advertisement.IsReady(zoneId) == true && enabled == true)
         {
             adButton.GetComponent<Button>().enabled = true;
             adButton.GetComponentInChildren<ChestSpinner>().enabled = true;
@@ -58,7 +58,7 @@ public class UnityAdsRewardedButton : MonoBehaviour
             treasureBoxGlow.gameObject.SetActive(true);
         }
 
-        else if (Advertisement.IsReady() == true && enabled == false)
+        else if (Advertisement.IsReady(zoneId) == true && enabled == false)
         {
             adButton.GetComponentInChildren<Text>().text = "Disabled";
             adButton.GetComponent<Button>().enabled = false;
@@ -67,7 +67,7 @@ public class UnityAdsRewardedButton : MonoBehaviour
             movieLogo.SetActive(false);
         }
 
-        else if (Advertisement.IsReady() == false && enabled == true)
+        else if (Advertisement.IsReady(zoneId) == false && enabled == true)
         {
             adButton.GetComponentInChildren<Text>().text = "Loading...";
             adButton.GetComponent<Button>().enabled = false;
@@ -93,7 +93,7 @@ public class UnityAdsRewardedButton : MonoBehaviour
         playerStep = PlayerPrefs.GetInt("playerStep");
 
 
-        if (Advertisement.IsReady() == true)
+        if (Advertisement.IsReady(zoneId) == true)
         {
             Advertisement.Show(zoneId, options);
         }

@@ -21,7 +21,7 @@ public class WienerController : MonoBehaviour {
         if (counter <= 0)
         {
             anim.SetBool("hear", true);
-            Invoke("Continue", 2f);
+            if (!IsInvoking("Continue")) Invoke("Continue", 2f);
         }
         else
             counter--;

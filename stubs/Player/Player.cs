@@ -133,7 +133,7 @@ namespace GamePlayer
                 {
                     switch (c)
                     {
-                        case Text t: parts.Add("text \"" + t.text.Replace("\n", "\\n") + "\""); break;
+                        case Text t: parts.Add("text \"" + t.text.Replace("\n", "\\n") + "\"" + (t.color == Color.red ? " red" : "")); break;
                         case Image i: parts.Add("image " + (i.sprite?.name ?? "none")); break;
                         case SpriteRenderer r: parts.Add("sprite " + (r.sprite?.name ?? "none") + (r.flipX ? " flipped" : "")); break;
                         case Button b: parts.Add("button" + (b.interactable && b.enabled ? "" : " (does not respond)")); break;

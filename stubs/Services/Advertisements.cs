@@ -18,7 +18,7 @@ namespace UnityEngine.Advertisements
 
         public static bool isInitialized { get; private set; }
         public static void Initialize(string gameId) => isInitialized = true;
-        public static bool IsReady() => ready;
+        public static bool IsReady(string placementId = null) => ready;
 
         public static void Show(string zoneId, ShowOptions options)
         {

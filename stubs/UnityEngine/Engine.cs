@@ -132,6 +132,8 @@ namespace UnityEngine
                 invocations.Add(new Invocation { owner = owner, method = method, due = Now + delay, rate = rate });
         }
 
+        internal static bool IsInvoking(MonoBehaviour owner, string method) => invocations.Any(i => i.owner == owner && i.method == method);
+
         internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator body)
         {
             if (!owner.gameObject.activeInHierarchy)

@@ -135,6 +135,7 @@ namespace UnityEngine
     public static class Mathf
     {
         public static float Floor(float f) => (float)Math.Floor(f);
+        public static float Abs(float f) => Math.Abs(f);
     }
 
     public static class Random
@@ -157,6 +158,10 @@ namespace UnityEngine
         public static Color black => new Color(0f, 0f, 0f);
         public static Color grey => new Color(0.5f, 0.5f, 0.5f);
         public static Color white => new Color(1f, 1f, 1f);
+        public static bool operator ==(Color a, Color b) => a.r == b.r && a.g == b.g && a.b == b.b && a.a == b.a;
+        public static bool operator !=(Color a, Color b) => !(a == b);
+        public override bool Equals(object other) => other is Color c && this == c;
+        public override int GetHashCode() => HashCode.Combine(r, g, b, a);
         public override string ToString() => $"RGBA({r:0.###}, {g:0.###}, {b:0.###}, {a:0.###})";
     }
 

@@ -21,6 +21,13 @@ namespace Game.Tests
             Assert.Equal("Scene: Basic20Scene", game.Scene());
             Assert.Contains("restrictions2 = 19", game.Prefs());
 
+            var changed = TestGame.Start("MapScene", ("playerStep", 0), ("stepsOpened", 8));
+            changed.Wait(1);
+            changed.Tap("Step1");
+            changed.Tap("Step2");
+            changed.Wait(4);
+            Assert.Equal("Scene: MapScene", changed.Scene());
+
             var story = TestGame.Start("MapScene", ("playerStep", 4), ("stepsOpened", 8));
             story.Wait(1);
             story.Tap("Step5");

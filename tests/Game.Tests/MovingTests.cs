@@ -89,6 +89,15 @@ namespace Game.Tests
             Assert.Contains("text \"16\"", boosted.Show("turnsLeftText"));
             Assert.Contains("playerBoosters = 0", boosted.Prefs());
 
+            var low = TestGame.Level("MovingPackScene", 2, 6, new[] { 20 }, new[] { 4 }, new[] { 3 }, new[] { 1 }, 0, ("playerBoosters", 1));
+            low.Ad("unready");
+            low.Wait(2);
+            low.Miss();
+            low.Tap("boosterButton");
+            low.Wait(1.2f);
+            Assert.Contains("text \"8\"", low.Show("turnsLeftText"));
+            Assert.DoesNotContain("red", low.Show("turnsLeftText"));
+
             var game = TestGame.Level("MovingPackScene", 2, 6, new[] { 20 }, new[] { 4 }, new[] { 3 }, new[] { 1 });
             game.Wait(2);
             game.Miss();
