@@ -4,7 +4,7 @@ using UnityEngine;
 /// Decorative fish that swims through the four targets in order, then rests a random number of
 /// frames before appearing at a random spot.
 /// </summary>
-public class MapFIshController : MonoBehaviour
+public class MapFishController : MonoBehaviour
 {
     public Transform[] targets;
     private int step;

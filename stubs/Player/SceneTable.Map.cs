@@ -58,7 +58,7 @@ namespace GamePlayer
 
             map.map1Lamb = Obj("map1Lamb", map.pages[0]);
             Add<Animator>(Make<MapCatHide>("cat", map.pages[0]).gameObject);
-            var fish = Make<MapFIshController>("fish", map.pages[1]);
+            var fish = Make<MapFishController>("fish", map.pages[1]);
             fish.targets = Objs("fishTarget", 4, map.pages[1]).Select(t => t.transform).ToArray();
             fish.spots = Objs("fishSpot", 4, map.pages[1]);
             fish.go = fish.gameObject;
