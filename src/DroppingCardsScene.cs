@@ -589,16 +589,16 @@ public class DroppingCardsScene : MonoBehaviour
 
         GameObject[] chosenAnimalsArray = new GameObject[numberOfCards];
 
-        int temp2 = 0;
+        int animalIndex = 0;
 
         for (int i = 0; i < numberOfCards; i += 2)
         {
-            temp2 = Random.Range(0, animAnimals.Length);
-            chosenAnimalsArray[i] = animAnimals[temp2];
+            animalIndex = Random.Range(0, animAnimals.Length);
+            chosenAnimalsArray[i] = animAnimals[animalIndex];
 
             if (i + 1 < numberOfCards)
             {
-                chosenAnimalsArray[i + 1] = animAnimals[temp2];
+                chosenAnimalsArray[i + 1] = animAnimals[animalIndex];
             }
         }
 

@@ -52,9 +52,9 @@ public class GandalfEncounter : MonoBehaviour {
 
 		cam.SetActive (true);
 
-		// i tracks the thickness written to the skybox. It starts at the day value so the dimming
-		// stage ramps up from 1.
-		i = dayAtmosphereThickness;
+		// atmosphereThickness tracks the thickness written to the skybox. It starts at the day
+		// value so the dimming stage ramps up from 1.
+		atmosphereThickness = dayAtmosphereThickness;
 		skyMat = RenderSettings.skybox;
 		skyMat.SetFloat ("_AtmosphereThickness", dayAtmosphereThickness);
 
@@ -69,7 +69,7 @@ public class GandalfEncounter : MonoBehaviour {
 		foodBubble.SetActive (false);
 	}
 
-	private float i;
+	private float atmosphereThickness;
 	Material skyMat;
 	float dot;
 
@@ -128,11 +128,11 @@ public class GandalfEncounter : MonoBehaviour {
 		} else if (dimmSun) {
 			sun.GetComponent<Light>().intensity -= 0.01f;
 
-			// i rises 0.02 per tick, so going from 1 to 5 takes about 200 ticks, while the sun
-			// loses 0.01 per tick.
-			i += 0.02f;
+			// atmosphereThickness rises 0.02 per tick, so going from 1 to 5 takes about 200 ticks,
+			// while the sun loses 0.01 per tick.
+			atmosphereThickness += 0.02f;
 			if (skyMat.GetFloat ("_AtmosphereThickness") < 5f) {
-			skyMat.SetFloat ("_AtmosphereThickness", i);
+			skyMat.SetFloat ("_AtmosphereThickness", atmosphereThickness);
 			}
 		}
 
@@ -169,7 +169,7 @@ public class GandalfEncounter : MonoBehaviour {
 
 		if (gEnabled && Vector3.Distance (gandalf.transform.position, gTargets [gStep].transform.position) < 0.1f && gStep == 3) {
 			gEnabled = false;
-			EndThisSce();
+			EndThisScene();
 		} else if (gEnabled && gStep == 3){
 			gandalf.transform.position = Vector3.MoveTowards (gandalf.transform.position,gTargets [gStep].transform.position, 0.05f);
 		}
@@ -185,7 +185,7 @@ public class GandalfEncounter : MonoBehaviour {
 		gEnabled = true;
 	}
 
-	void EndThisSce () {
+	void EndThisScene () {
 		SceneManager.LoadScene ("LoadingScene");
 	}
 
@@ -194,6 +194,6 @@ public class GandalfEncounter : MonoBehaviour {
 	/// </summary>
 	public void SkipIntro () {
 		buttonClickSound.Play();
-		EndThisSce ();
+		EndThisScene ();
 	}
 }

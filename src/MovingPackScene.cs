@@ -410,15 +410,15 @@ public class MovingPackScene : MonoBehaviour
             if (carCounter > 100)
             {
                 int prefab = UnityEngine.Random.Range(0, carPrefabs.Length);
-                int laneEnd = UnityEngine.Random.Range(0, laneStartSpots.Length);
-                GameObject instance = Instantiate(carPrefabs[prefab], laneStartSpots[laneEnd].transform.position,
+                int lane = UnityEngine.Random.Range(0, laneStartSpots.Length);
+                GameObject instance = Instantiate(carPrefabs[prefab], laneStartSpots[lane].transform.position,
                     carPrefabs[prefab].transform.rotation);
                 instance.transform.SetParent(freewayStuff.transform);
                 instance.transform.localScale = scaleModel.transform.localScale;
                 instantiatedCars.Add(instance);
                 // Each car drives toward the LaneEnd child of the spot it spawned at, so every
                 // lane spot needs a LaneEnd child.
-                instance.GetComponent<CarMover>().target = laneStartSpots[laneEnd].GetComponentInChildren<LaneEnd>().gameObject;
+                instance.GetComponent<CarMover>().target = laneStartSpots[lane].GetComponentInChildren<LaneEnd>().gameObject;
                 instance.GetComponent<CarMover>().speed = 0.1f;
                 instance.GetComponent<CarMover>().thisEnabled = true;
                 instance.GetComponent<CarMover>().introPlayerSpot = freewayPlayerIntroSpots[0]; ;
@@ -852,16 +852,16 @@ public class MovingPackScene : MonoBehaviour
         {
             GameObject go
                 = card.gameObject.GetComponentInChildren<Card>().gameObject;
-            GameObject insance = Instantiate(animalCouples[animalsIterator], go.transform.position,
+            GameObject instance = Instantiate(animalCouples[animalsIterator], go.transform.position,
                 go.transform.rotation);
-            insance.transform.SetParent(go.transform);
-            insance.transform.localScale =
+            instance.transform.SetParent(go.transform);
+            instance.transform.localScale =
                 card.transform.localScale;
             // Matching compares these prefab names, so two different animal prefabs must not share
             // a name.
             card.GetComponentInChildren<Card>().itemName =
                 animalCouples[animalsIterator].name;
-            addedAnimals[animalsIterator] = insance;
+            addedAnimals[animalsIterator] = instance;
             animalsIterator++;
         }
     }
@@ -1218,12 +1218,12 @@ public class MovingPackScene : MonoBehaviour
                 card.gameObject.GetComponent<CardPosition>().row);
             card.gameObject.GetComponent<CardPosition>().Slide(card2.transform.position, 2f);
             card2.gameObject.GetComponent<CardPosition>().Slide(card.transform.position, 2f);
-            int tempChosen1Row =
+            int tempChosen1Column =
                 card.gameObject.GetComponent<CardPosition>().column;
             card.gameObject.GetComponent<CardPosition>().column =
                 card2.gameObject.GetComponent<CardPosition>().column;
             card2.gameObject.GetComponent<CardPosition>().column =
-                tempChosen1Row;
+                tempChosen1Column;
         }
     }
     /// <summary>

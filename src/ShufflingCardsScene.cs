@@ -635,7 +635,7 @@ public class ShufflingCardsScene : MonoBehaviour
         }
         else if (shape==2)
         {
-            int tempC = 1;
+            int row = 1;
             allCardSpots = new GameObject[numberOfCards];
             foreach (GameObject card in cardSpotsCol1)
             {
@@ -647,7 +647,7 @@ public class ShufflingCardsScene : MonoBehaviour
                 // parent to the spot so a single-spot swap moves it.
                 if ((speciality == 1) || (speciality == 4) || (speciality == 7) || (speciality == 12))
                 {
-                    newCard.transform.SetParent(rows[tempC - 1].transform);
+                    newCard.transform.SetParent(rows[row - 1].transform);
                 }
                 else if ((speciality == 2) || (speciality == 5) || (speciality == 8) || (speciality == 11))
                 {
@@ -665,17 +665,17 @@ public class ShufflingCardsScene : MonoBehaviour
                 newCard.GetComponentInChildren<Card>().sceneManager = gameObject;
                 newCard.GetComponent<CardPosition>().column = 1;
                 // Rows and columns here start at 1, unlike the 0-based rows and cols arrays, hence
-                // the tempC - 1 above.
-                newCard.GetComponent<CardPosition>().row = tempC;
+                // the row - 1 above.
+                newCard.GetComponent<CardPosition>().row = row;
                 newCard.GetComponent<CardPosition>().number = counter;
                 instantiatedCards[counter] = newCard;
                 cardsLeftIndexes.Add(counter);
                 cardsInColumn1 = cardsInColumn1 + 1;
                 counter = counter + 1;
-                tempC = tempC + 1;
+                row = row + 1;
             }
 
-            tempC = 1;
+            row = 1;
             foreach (GameObject card in cardSpotsCol2)
             {
                 GameObject newCard = Instantiate(cardPrefab, card.transform.position, card.transform.rotation);
@@ -686,7 +686,7 @@ public class ShufflingCardsScene : MonoBehaviour
 
                 if ((speciality == 1) || (speciality == 4) || (speciality == 7) || (speciality == 12))
                 {
-                    newCard.transform.SetParent(rows[tempC - 1].transform);
+                    newCard.transform.SetParent(rows[row - 1].transform);
                 }
                 else if ((speciality == 2) || (speciality == 5) || (speciality == 8) || (speciality == 11))
                 {
@@ -703,16 +703,16 @@ public class ShufflingCardsScene : MonoBehaviour
                 newCard.transform.localScale = card.transform.localScale;
                 newCard.GetComponentInChildren<Card>().sceneManager = gameObject;
                 newCard.GetComponent<CardPosition>().column = 2;
-                newCard.GetComponent<CardPosition>().row = tempC;
+                newCard.GetComponent<CardPosition>().row = row;
                 newCard.GetComponent<CardPosition>().number = counter;
                 instantiatedCards[counter] = newCard;
                 cardsLeftIndexes.Add(counter);
                 cardsInColumn2 = cardsInColumn2 + 1;
                 counter = counter + 1;
-                tempC = tempC + 1;
+                row = row + 1;
             }
 
-            tempC = 1;
+            row = 1;
             foreach (GameObject card in cardSpotsCol3)
             {
                 GameObject newCard = Instantiate(cardPrefab, card.transform.position, card.transform.rotation);
@@ -721,7 +721,7 @@ public class ShufflingCardsScene : MonoBehaviour
 
                 if ((speciality == 1) || (speciality == 4) || (speciality == 7) || (speciality == 12))
                 {
-                    newCard.transform.SetParent(rows[tempC - 1].transform);
+                    newCard.transform.SetParent(rows[row - 1].transform);
                 }
                 else if ((speciality == 2) || (speciality == 5) || (speciality == 8) || (speciality == 11))
                 {
@@ -737,16 +737,16 @@ public class ShufflingCardsScene : MonoBehaviour
                 newCard.transform.localScale = card.transform.localScale;
                 newCard.GetComponentInChildren<Card>().sceneManager = gameObject;
                 newCard.GetComponent<CardPosition>().column = 3;
-                newCard.GetComponent<CardPosition>().row = tempC;
+                newCard.GetComponent<CardPosition>().row = row;
                 newCard.GetComponent<CardPosition>().number = counter;
                 instantiatedCards[counter] = newCard;
                 cardsLeftIndexes.Add(counter);
                 cardsInColumn3 = cardsInColumn3 + 1;
                 counter = counter + 1;
-                tempC = tempC + 1;
+                row = row + 1;
             }
 
-            tempC = 1;
+            row = 1;
             foreach (GameObject card in cardSpotsCol4)
             {
                 GameObject newCard = Instantiate(cardPrefab, card.transform.position, card.transform.rotation);
@@ -756,7 +756,7 @@ public class ShufflingCardsScene : MonoBehaviour
 
                 if ((speciality == 1) || (speciality == 4) || (speciality == 7) || (speciality == 12))
                 {
-                    newCard.transform.SetParent(rows[tempC - 1].transform);
+                    newCard.transform.SetParent(rows[row - 1].transform);
                 }
                 else if ((speciality == 2) || (speciality == 5) || (speciality == 8) || (speciality == 11))
                 {
@@ -772,16 +772,16 @@ public class ShufflingCardsScene : MonoBehaviour
                 newCard.transform.localScale = card.transform.localScale;
                 newCard.GetComponentInChildren<Card>().sceneManager = gameObject;
                 newCard.GetComponent<CardPosition>().column = 4;
-                newCard.GetComponent<CardPosition>().row = tempC;
+                newCard.GetComponent<CardPosition>().row = row;
                 newCard.GetComponent<CardPosition>().number = counter;
                 instantiatedCards[counter] = newCard;
                 cardsLeftIndexes.Add(counter);
                 cardsInColumn4 = cardsInColumn4 + 1;
                 counter = counter + 1;
-                tempC = tempC + 1;
+                row = row + 1;
             }
 
-            tempC = 1;
+            row = 1;
 
             foreach (GameObject card in cardSpotsCol5)
             {
@@ -791,7 +791,7 @@ public class ShufflingCardsScene : MonoBehaviour
 
                 if ((speciality == 1) || (speciality == 4) || (speciality == 7) || (speciality == 12))
                 {
-                    newCard.transform.SetParent(rows[tempC - 1].transform);
+                    newCard.transform.SetParent(rows[row - 1].transform);
                 }
                 else if ((speciality == 2) || (speciality == 5) || (speciality == 8) || (speciality == 11))
                 {
@@ -807,13 +807,13 @@ public class ShufflingCardsScene : MonoBehaviour
                 newCard.transform.localScale = card.transform.localScale;
                 newCard.GetComponentInChildren<Card>().sceneManager = gameObject;
                 newCard.GetComponent<CardPosition>().column = 5;
-                newCard.GetComponent<CardPosition>().row = tempC;
+                newCard.GetComponent<CardPosition>().row = row;
                 newCard.GetComponent<CardPosition>().number = counter;
                 instantiatedCards[counter] = newCard;
                 cardsLeftIndexes.Add(counter);
                 cardsInColumn5 = cardsInColumn5 + 1;
                 counter = counter + 1;
-                tempC = tempC + 1;
+                row = row + 1;
             }
         }
 

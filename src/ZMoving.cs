@@ -936,13 +936,13 @@ public class ZMoving : MonoBehaviour {
         {
             // Each buffer holds 5 cards, the width of one row in the 20-card layout. The method
             // only runs for 20 cards, where each of the 4 rows holds 5.
-            GameObject[] dar1 = new GameObject[5];
+            GameObject[] rowCards1 = new GameObject[5];
             int counter1 = 0;
-            GameObject[] dar2 = new GameObject[5];
+            GameObject[] rowCards2 = new GameObject[5];
             int counter2 = 0;
-            GameObject[] dar3 = new GameObject[5];
+            GameObject[] rowCards3 = new GameObject[5];
             int counter3 = 0;
-            GameObject[] dar4 = new GameObject[5];
+            GameObject[] rowCards4 = new GameObject[5];
             int counter4 = 0;
 
             //separujeme
@@ -950,22 +950,22 @@ public class ZMoving : MonoBehaviour {
             {
                 if (instantiatedCard.gameObject.GetComponent<CardPosition>().row == 1)
                 {
-                    dar1[counter1] = instantiatedCard;
+                    rowCards1[counter1] = instantiatedCard;
                     counter1++;
                 }
                 else if (instantiatedCard.gameObject.GetComponent<CardPosition>().row == 2)
                 {
-                    dar2[counter2] = instantiatedCard;
+                    rowCards2[counter2] = instantiatedCard;
                     counter2++;
                 }
                 else if (instantiatedCard.gameObject.GetComponent<CardPosition>().row == 3)
                 {
-                    dar3[counter3] = instantiatedCard;
+                    rowCards3[counter3] = instantiatedCard;
                     counter3++;
                 }
                 else if (instantiatedCard.gameObject.GetComponent<CardPosition>().row == 4)
                 {
-                    dar4[counter4] = instantiatedCard;
+                    rowCards4[counter4] = instantiatedCard;
                     counter4++;
                 }
             }
@@ -980,58 +980,58 @@ public class ZMoving : MonoBehaviour {
             {
                 if(index2 == 2)
                 {
-                    Xx2(dar1, dar2,1,2);
+                    SwapRowCards(rowCards1, rowCards2,1,2);
                 }else if(index2 == 3)
                 {
-                    Xx2(dar1, dar3,1,3);
+                    SwapRowCards(rowCards1, rowCards3,1,3);
                 }else if(index2 == 4)
                 {
-                   Xx2(dar1, dar4,1,4);
+                   SwapRowCards(rowCards1, rowCards4,1,4);
                 }
             }
             else if (index1 == 2)
             {
                 if (index2 == 1)
                 {
-                    Xx2(dar2, dar1,2,1);
+                    SwapRowCards(rowCards2, rowCards1,2,1);
                 }
                 else if (index2 == 3)
                 {
-                    Xx2(dar2, dar3,2,3);
+                    SwapRowCards(rowCards2, rowCards3,2,3);
                 }
                 else if (index2 == 4)
                 {
-                    Xx2(dar2, dar4,2,4);
+                    SwapRowCards(rowCards2, rowCards4,2,4);
                 }
             }
             else if (index1 == 3)
             {
                 if (index2 == 1)
                 {
-                    Xx2(dar3, dar1,3,1);
+                    SwapRowCards(rowCards3, rowCards1,3,1);
                 }
                 else if (index2 == 2)
                 {
-                    Xx2(dar3, dar2,3,2);
+                    SwapRowCards(rowCards3, rowCards2,3,2);
                 }
                 else if (index2 == 4)
                 {
-                    Xx2(dar3, dar4,3,4);
+                    SwapRowCards(rowCards3, rowCards4,3,4);
                 }
             }
             else if (index1 == 4)
             {
                 if (index2 == 1)
                 {
-                    Xx2(dar4, dar1,4,1);
+                    SwapRowCards(rowCards4, rowCards1,4,1);
                 }
                 else if (index2 == 2)
                 {
-                    Xx2(dar4, dar2,4,2);
+                    SwapRowCards(rowCards4, rowCards2,4,2);
                 }
                 else if (index2 == 3)
                 {
-                    Xx2(dar4, dar3,4,3);
+                    SwapRowCards(rowCards4, rowCards3,4,3);
                 }
             }
         }
@@ -1070,10 +1070,10 @@ public class ZMoving : MonoBehaviour {
     }
 
     /// <summary>
-    /// Column counterpart of Xx2. It pairs cards by equal row, slides them past each other and
+    /// Column counterpart of SwapRowCards. It pairs cards by equal row, slides them past each other and
     /// exchanges their column values.
     /// </summary>
-    private void Xx(GameObject[] colCards1,GameObject[] colCards2,int index1, int index2)
+    private void SwapColumnCards(GameObject[] colCards1,GameObject[] colCards2,int index1, int index2)
     {
         foreach (GameObject colCard in colCards1)
         {
@@ -1096,7 +1096,7 @@ public class ZMoving : MonoBehaviour {
     /// column of rowCards2. Both slide to each other's position and their row values are exchanged,
     /// while columns stay as they were.
     /// </summary>
-    private void Xx2(GameObject[] rowCards1, GameObject[] rowCards2, int index1, int index2)
+    private void SwapRowCards(GameObject[] rowCards1, GameObject[] rowCards2, int index1, int index2)
     {
         foreach (GameObject rowCard in rowCards1)
         {
@@ -1172,94 +1172,94 @@ public class ZMoving : MonoBehaviour {
             {
                 if(index2 == 2)
                 {
-                    Xx(col1, col2, 1, 2);
+                    SwapColumnCards(col1, col2, 1, 2);
                 }else if(index2 == 3)
                 {
-                   Xx(col1, col3, 1, 3);
+                   SwapColumnCards(col1, col3, 1, 3);
                 }
                 else if(index2 == 4)
                 {
-                   Xx(col1, col4,1,4);
+                   SwapColumnCards(col1, col4,1,4);
                 }
                 else if(index2 == 5)
                 {
-                    Xx(col1, col5,1,5);
+                    SwapColumnCards(col1, col5,1,5);
                 }
             }
             else if(index1 == 2)
             {
                 if (index2 == 1)
                 {
-                    Xx(col2, col1, 2, 1);
+                    SwapColumnCards(col2, col1, 2, 1);
                 }
                 else if (index2 == 3)
                 {
-                    Xx(col2, col3, 2, 3);
+                    SwapColumnCards(col2, col3, 2, 3);
                 }
                 else if (index2 == 4)
                 {
-                    Xx(col2, col4, 2, 4);
+                    SwapColumnCards(col2, col4, 2, 4);
                 }
                 else if (index2 == 5)
                 {
-                    Xx(col2, col5, 2, 5);
+                    SwapColumnCards(col2, col5, 2, 5);
                 }
             }
             else if (index1 == 3)
             {
                 if (index2 == 1)
                 {
-                    Xx(col3, col1, 3, 1);
+                    SwapColumnCards(col3, col1, 3, 1);
                 }
                 else if (index2 == 2)
                 {
-                    Xx(col3, col2, 3, 2);
+                    SwapColumnCards(col3, col2, 3, 2);
                 }
                 else if (index2 == 4)
                 {
-                    Xx(col3, col4, 3, 4);
+                    SwapColumnCards(col3, col4, 3, 4);
                 }
                 else if (index2 == 5)
                 {
-                    Xx(col3, col5, 3, 5);
+                    SwapColumnCards(col3, col5, 3, 5);
                 }
             }
             else if (index1 == 4)
             {
                 if (index2 == 1)
                 {
-                    Xx(col4, col1, 4, 1);
+                    SwapColumnCards(col4, col1, 4, 1);
                 }
                 else if (index2 == 2)
                 {
-                    Xx(col4, col2, 4, 2);
+                    SwapColumnCards(col4, col2, 4, 2);
                 }
                 else if (index2 == 3)
                 {
-                    Xx(col4, col3, 4, 3);
+                    SwapColumnCards(col4, col3, 4, 3);
                 }
                 else if (index2 == 5)
                 {
-                    Xx(col4, col5, 4, 5);
+                    SwapColumnCards(col4, col5, 4, 5);
                 }
             }
             else if (index1 == 5)
             {
                 if (index2 == 1)
                 {
-                    Xx(col5, col1, 5, 1);
+                    SwapColumnCards(col5, col1, 5, 1);
                 }
                 else if (index2 == 2)
                 {
-                    Xx(col5, col2, 5, 2);
+                    SwapColumnCards(col5, col2, 5, 2);
                 }
                 else if (index2 == 3)
                 {
-                    Xx(col5, col3, 5, 3);
+                    SwapColumnCards(col5, col3, 5, 3);
                 }
                 else if (index2 == 4)
                 {
-                    Xx(col5, col4, 5, 4);
+                    SwapColumnCards(col5, col4, 5, 4);
                 }
             }
 
