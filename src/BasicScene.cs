@@ -293,7 +293,7 @@ public class BasicScene : MonoBehaviour
         if (numberOfCards == 20)
             foreach (var spot in cardSpots20)
             {
-                GameObject currentCard = Instantiate(cardPrefab, spot.transform.position, spot.transform.rotation); ;
+                GameObject currentCard = Instantiate(cardPrefab, spot.transform.position, spot.transform.rotation);
                 currentCard.transform.SetParent(cardsParent.transform);
                 currentCard.transform.localScale = spot.transform.localScale;
 
@@ -306,7 +306,7 @@ public class BasicScene : MonoBehaviour
         else if (numberOfCards == 6)
             foreach (var spot in cardSpots6)
             {
-                GameObject currentCard = Instantiate(cardPrefab, spot.transform.position, spot.transform.rotation); ;
+                GameObject currentCard = Instantiate(cardPrefab, spot.transform.position, spot.transform.rotation);
                 currentCard.transform.SetParent(cardsParent.transform);
                 currentCard.transform.localScale = spot.transform.localScale;
                 
@@ -319,7 +319,7 @@ public class BasicScene : MonoBehaviour
         else if (numberOfCards == 12)
             foreach (var spot in cardSpots12)
             {
-                GameObject currentCard = Instantiate(cardPrefab, spot.transform.position, spot.transform.rotation); ;
+                GameObject currentCard = Instantiate(cardPrefab, spot.transform.position, spot.transform.rotation);
                 currentCard.transform.SetParent(cardsParent.transform);
                 currentCard.transform.localScale = spot.transform.localScale;
                
@@ -332,7 +332,7 @@ public class BasicScene : MonoBehaviour
         else if (numberOfCards == 4)
             foreach (var spot in cardSpots4)
             {
-                GameObject currentCard = Instantiate(cardPrefab, spot.transform.position, spot.transform.rotation); ;
+                GameObject currentCard = Instantiate(cardPrefab, spot.transform.position, spot.transform.rotation);
                 currentCard.transform.SetParent(cardsParent.transform);
                 currentCard.transform.localScale = spot.transform.localScale;
 

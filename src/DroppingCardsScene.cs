@@ -369,7 +369,7 @@ public class DroppingCardsScene : MonoBehaviour
         int x = 0;
         foreach (GameObject cardSpot in columnSpots)
         {
-            GameObject cardClone = (GameObject)Instantiate(cardPrefab, cardSpot.transform.position, cardSpot.transform.rotation);
+            GameObject cardClone = Instantiate(cardPrefab, cardSpot.transform.position, cardSpot.transform.rotation);
             cardClone.transform.SetParent(cardsParent.transform);
             cardClone.transform.localScale = cardSpot.transform.localScale;
             cardClone.GetComponentInChildren<Card>().sceneManager = gameObject;
@@ -536,7 +536,7 @@ public class DroppingCardsScene : MonoBehaviour
         {
             GameObject imageSpot = card.gameObject.GetComponentInChildren<Card>().gameObject;
 
-            GameObject animalClone = (GameObject)Instantiate(randomAnimalsArray[index], imageSpot.transform.position, imageSpot.transform.rotation);
+            GameObject animalClone = Instantiate(randomAnimalsArray[index], imageSpot.transform.position, imageSpot.transform.rotation);
             animalClone.transform.SetParent(imageSpot.transform);
             animalClone.transform.localScale = card.transform.localScale;
 
@@ -618,7 +618,7 @@ public class DroppingCardsScene : MonoBehaviour
         {
             GameObject imageSpot = card.gameObject.GetComponentInChildren<Card>().gameObject;
 
-            GameObject animalClone = (GameObject)Instantiate(chosenAnimalsArray[index], imageSpot.transform.position, imageSpot.transform.rotation);
+            GameObject animalClone = Instantiate(chosenAnimalsArray[index], imageSpot.transform.position, imageSpot.transform.rotation);
             animalClone.transform.SetParent(imageSpot.transform);
             animalClone.transform.localScale -= new Vector3(0.6f, 0.6f, 0f);
             card.GetComponentInChildren<Card>().itemName = chosenAnimalsArray[index].name;

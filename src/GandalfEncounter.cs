@@ -131,7 +131,7 @@ public class GandalfEncounter : MonoBehaviour {
 			// atmosphereThickness rises 0.02 per tick, so going from 1 to 5 takes about 200 ticks,
 			// while the sun loses 0.01 per tick.
 			atmosphereThickness += 0.02f;
-			if (skyMat.GetFloat ("_AtmosphereThickness") < 5f) {
+			if (skyMat.GetFloat ("_AtmosphereThickness") < nightAtmosphereThickness) {
 			skyMat.SetFloat ("_AtmosphereThickness", atmosphereThickness);
 			}
 		}

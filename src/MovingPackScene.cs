@@ -421,7 +421,7 @@ public class MovingPackScene : MonoBehaviour
                 instance.GetComponent<CarMover>().target = laneStartSpots[lane].GetComponentInChildren<LaneEnd>().gameObject;
                 instance.GetComponent<CarMover>().speed = 0.1f;
                 instance.GetComponent<CarMover>().thisEnabled = true;
-                instance.GetComponent<CarMover>().introPlayerSpot = freewayPlayerIntroSpots[0]; ;
+                instance.GetComponent<CarMover>().introPlayerSpot = freewayPlayerIntroSpots[0];
                 instance.GetComponent<CarMover>().movingPackScript = gameObject.GetComponent<MovingPackScene>();
                 carCounter = UnityEngine.Random.Range(0, 60);
             }
@@ -822,7 +822,6 @@ public class MovingPackScene : MonoBehaviour
         }
         GameObject[] animalCouples
            = new GameObject[numberOfCards];
-        int cardIndex2 = 0;
         int animalArrayIndex = 0;
         for (int i = 0; i < numberOfCards; i += 2)
         {
@@ -906,7 +905,6 @@ public class MovingPackScene : MonoBehaviour
             animAnimals[rnd] = go;
         }
         GameObject[] animalCouples = new GameObject[numberOfCards];
-        int cardIndex2 = 0;
         int animalIndex = 0;
         for (int i = 0; i < numberOfCards; i += 2)
         {

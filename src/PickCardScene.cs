@@ -433,18 +433,6 @@ public class PickCardScene : MonoBehaviour {
     /// </summary>
     private void DropCards(int firstCardColumn, int firstCardRow, int secondCardColumn, int secondCardRow)
     {
-        GameObject firstSpot = null;
-        GameObject secondSpot = null;
-
-        GameObject thridSpot = null;
-        GameObject fourthSpot = null;
-
-        GameObject fifthSpot = null;
-        GameObject sixthSpot = null;
-
-        GameObject seventhSpot = null;
-        GameObject eightSpot = null;
-
         if(firstCardColumn == 1)
         {
             cardsInColumn1--;

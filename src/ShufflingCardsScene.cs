@@ -531,7 +531,7 @@ public class ShufflingCardsScene : MonoBehaviour
             }
             else
             {
-                float timeToAdd = (float)restrictions;
+                float timeToAdd = restrictions;
                 Debug.Log(timeToAdd.ToString());
                 gameObject.GetComponent<CountdownTimer>().AddTime(timeToAdd);
                 
@@ -1032,12 +1032,11 @@ public class ShufflingCardsScene : MonoBehaviour
         wave.transform.Rotate(Vector3.left, 90.0f);
         wave.GetComponent<BeamWave>().col=gandalf.GetComponent<BeamParam>().BeamColor ;
 
-        GameObject theShot = Shot2;
-        NowShot = Instantiate(theShot, gos[index1].GetComponentInChildren<HitPoint>().gameObject.transform.position, gos[index1].GetComponentInChildren<HitPoint>().gameObject.transform.rotation);
+        NowShot = Instantiate(Shot2, gos[index1].GetComponentInChildren<HitPoint>().gameObject.transform.position, gos[index1].GetComponentInChildren<HitPoint>().gameObject.transform.rotation);
         LineRenderer line = NowShot.GetComponent<LineRenderer>();
         line.SetPositions(new Vector3[] { gandalfRayPoint.position, gos[index1].GetComponentInChildren<HitPoint>().gameObject.transform.position });
 
-        NowShot2 = Instantiate(theShot, gos[index2].GetComponentInChildren<HitPoint>().gameObject.transform.position, gos[index2].gameObject.transform.rotation);
+        NowShot2 = Instantiate(Shot2, gos[index2].GetComponentInChildren<HitPoint>().gameObject.transform.position, gos[index2].gameObject.transform.rotation);
         LineRenderer line2 = NowShot2.GetComponent<LineRenderer>();
         line2.SetPositions(new Vector3[] { gandalfRayPoint.position, gos[index2].GetComponentInChildren<HitPoint>().gameObject.transform.position });
         Invoke("StopRay", 0.5f);
@@ -1050,8 +1049,7 @@ public class ShufflingCardsScene : MonoBehaviour
         wave.transform.Rotate(Vector3.left, 90.0f);
         wave.GetComponent<BeamWave>().col = gandalf2.GetComponent<BeamParam>().BeamColor;
 
-        GameObject theShot = Shot2;
-        NowShot = Instantiate(theShot, manHitPoint.gameObject.transform.position, manHitPoint.gameObject.transform.rotation);
+        NowShot = Instantiate(Shot2, manHitPoint.gameObject.transform.position, manHitPoint.gameObject.transform.rotation);
         LineRenderer line = NowShot.GetComponent<LineRenderer>();
         line.SetPositions(new Vector3[] { gandalfRayPoint2.position, manHitPoint.transform.position });
     }

@@ -121,8 +121,8 @@ public class ZMoving : MonoBehaviour {
     public Sprite turnsSprite;
     public Sprite timeSprite;
 
-    public UnityEngine.UI.Button backButton;
-    public UnityEngine.UI.Button boosterButton;
+    public Button backButton;
+    public Button boosterButton;
     public Camera cam;
 
 
@@ -446,7 +446,7 @@ public class ZMoving : MonoBehaviour {
         // 2,4…. Other code relies on instantiatedCards[p] having CardPosition.number == p.
         foreach (GameObject card20Spot in card20SpotsRow1A)
         {
-            GameObject tempCard = Instantiate(cardPrefab, card20Spot.transform.position, card20Spot.transform.rotation) as GameObject;
+            GameObject tempCard = Instantiate(cardPrefab, card20Spot.transform.position, card20Spot.transform.rotation);
 
 
             tempCard.transform.SetParent(row1A.transform);
@@ -467,7 +467,7 @@ public class ZMoving : MonoBehaviour {
         c = 2;
         foreach (GameObject card20Spot in card20SpotsRow1B)
         {
-            GameObject tempCard = Instantiate(cardPrefab, card20Spot.transform.position, card20Spot.transform.rotation) as GameObject;
+            GameObject tempCard = Instantiate(cardPrefab, card20Spot.transform.position, card20Spot.transform.rotation);
 
             tempCard.transform.SetParent(row1B.transform);
             tempCard.transform.localScale = card20Spot.transform.localScale;
@@ -490,11 +490,11 @@ public class ZMoving : MonoBehaviour {
         c = 1;
         foreach (GameObject card20Spot in card20SpotsRow2A)
         {
-            GameObject tempCard = Instantiate(cardPrefab, card20Spot.transform.position, card20Spot.transform.rotation) as GameObject;
+            GameObject tempCard = Instantiate(cardPrefab, card20Spot.transform.position, card20Spot.transform.rotation);
 
             tempCard.transform.SetParent(row2A.transform);
             tempCard.transform.localScale = card20Spot.transform.localScale;
-            tempCard.GetComponentInChildren<Card>().sceneManager = this.gameObject; ;
+            tempCard.GetComponentInChildren<Card>().sceneManager = this.gameObject;
             tempCard.GetComponent<CardPosition>().column = c;
             tempCard.GetComponent<CardPosition>().row = r;
             tempCard.GetComponent<CardPosition>().number = p;
@@ -513,7 +513,7 @@ public class ZMoving : MonoBehaviour {
         c = 2;
         foreach (GameObject card20Spot in card20SpotsRow2B)
         {
-            GameObject tempCard = Instantiate(cardPrefab, card20Spot.transform.position, card20Spot.transform.rotation) as GameObject;
+            GameObject tempCard = Instantiate(cardPrefab, card20Spot.transform.position, card20Spot.transform.rotation);
 
             tempCard.transform.SetParent(row2B.transform);
             tempCard.transform.localScale = card20Spot.transform.localScale;
@@ -538,7 +538,7 @@ public class ZMoving : MonoBehaviour {
             c = 1;
             foreach (GameObject card20Spot in card20SpotsRow3A)
             {
-                GameObject tempCard = Instantiate(cardPrefab, card20Spot.transform.position, card20Spot.transform.rotation) as GameObject;
+                GameObject tempCard = Instantiate(cardPrefab, card20Spot.transform.position, card20Spot.transform.rotation);
 
                 tempCard.transform.SetParent(row3A.transform);
                 tempCard.transform.localScale = card20Spot.transform.localScale;
@@ -560,7 +560,7 @@ public class ZMoving : MonoBehaviour {
             c = 2;
             foreach (GameObject card20Spot in card20SpotsRow3B)
             {
-                GameObject tempCard = Instantiate(cardPrefab, card20Spot.transform.position, card20Spot.transform.rotation) as GameObject;
+                GameObject tempCard = Instantiate(cardPrefab, card20Spot.transform.position, card20Spot.transform.rotation);
 
                 tempCard.transform.SetParent(row3B.transform);
                 tempCard.transform.localScale = card20Spot.transform.localScale;
@@ -582,7 +582,7 @@ public class ZMoving : MonoBehaviour {
             c = 1;
             foreach (GameObject card20Spot in card20SpotsRow4A)
             {
-                GameObject tempCard = Instantiate(cardPrefab, card20Spot.transform.position, card20Spot.transform.rotation) as GameObject;
+                GameObject tempCard = Instantiate(cardPrefab, card20Spot.transform.position, card20Spot.transform.rotation);
 
                 tempCard.transform.SetParent(row4A.transform);
                 tempCard.transform.localScale = card20Spot.transform.localScale;
@@ -603,7 +603,7 @@ public class ZMoving : MonoBehaviour {
             c = 2;
             foreach (GameObject card20Spot in card20SpotsRow4B)
             {
-                GameObject tempCard = Instantiate(cardPrefab, card20Spot.transform.position, card20Spot.transform.rotation) as GameObject;
+                GameObject tempCard = Instantiate(cardPrefab, card20Spot.transform.position, card20Spot.transform.rotation);
 
                 tempCard.transform.SetParent(row4B.transform);
                 tempCard.transform.localScale = card20Spot.transform.localScale;
@@ -667,7 +667,6 @@ public class ZMoving : MonoBehaviour {
         GameObject[] tempAnimals = new GameObject[numberOfCards];
 
         //duplikaciu
-        int index = 0;
         int tempIndex = 0;
         // Fills the deck in pairs: positions t and t+1 get the same picked animal. When there are
         // more pairs than picked animals, tempIndex wraps to 0, so some animals appear as more
@@ -711,7 +710,7 @@ public class ZMoving : MonoBehaviour {
             GameObject card = instantiatedCard.gameObject.GetComponentInChildren<Card>().gameObject; // nested
 
 
-            GameObject animal = Instantiate(tempAnimals[counter2], card.transform.position, card.transform.rotation) as GameObject;
+            GameObject animal = Instantiate(tempAnimals[counter2], card.transform.position, card.transform.rotation);
             
 
             animal.transform.SetParent(card.transform);
@@ -740,7 +739,6 @@ public class ZMoving : MonoBehaviour {
         }
 
         GameObject[] tempAnimals = new GameObject[numberOfCards];
-        int index = 0;
         int rnd = 0;
         for(int i=0;i<numberOfCards;i=i+2)
         {
@@ -767,7 +765,7 @@ public class ZMoving : MonoBehaviour {
             GameObject card = instantiatedCard.gameObject.GetComponentInChildren<Card>().gameObject; // nested
 
 
-            GameObject animal = Instantiate(tempAnimals[counter], card.transform.position, card.transform.rotation) as GameObject;
+            GameObject animal = Instantiate(tempAnimals[counter], card.transform.position, card.transform.rotation);
             animal.transform.SetParent(card.transform);
 
             animal.transform.localScale -= new Vector3(0.6f,0.6f,0);
@@ -831,7 +829,7 @@ public class ZMoving : MonoBehaviour {
                 row4A.gameObject.transform.position = Vector3.MoveTowards(row4A.gameObject.transform.position, r4ADownTarget.position, step);
                 // Reversal needs row1A within 0.001 units of its target. MoveTowards lands exactly
                 // on the target, so this is reached once the remaining distance is under one step.
-                if (Vector3.Distance(new Vector3(row1A.transform.position.x, row1A.transform.position.y, row1A.transform.position.z), new Vector3(r1AUpTarget.position.x, r1AUpTarget.position.y, r1AUpTarget.position.z)) < 0.001f)
+                if (Vector3.Distance(row1A.transform.position, r1AUpTarget.position) < 0.001f)
                 {
                     aUp = false;
                     Debug.Log("DOWN");
@@ -850,7 +848,7 @@ public class ZMoving : MonoBehaviour {
                 row3B.gameObject.transform.position = Vector3.MoveTowards(row3B.gameObject.transform.position, r3BUpTarget.position, step);
                 row4A.gameObject.transform.position = Vector3.MoveTowards(row4A.gameObject.transform.position, r4AUpTarget.position, step);
 
-                if (Vector3.Distance(new Vector3(row1A.transform.position.x, row1A.transform.position.y, row1A.transform.position.z), new Vector3(r1ADownTarget.position.x, r1ADownTarget.position.y, r1ADownTarget.position.z)) < 0.001f)
+                if (Vector3.Distance(row1A.transform.position, r1ADownTarget.position) < 0.001f)
                 {
                     aUp = true;
                     Debug.Log("UP");
