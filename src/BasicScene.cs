@@ -349,7 +349,7 @@ public class BasicScene : MonoBehaviour
 
 
     /// <summary>
-    /// Same as ShuffleAndAddAnimalsWithNumber, but draws from the gems array for the mode-4 theme.
+    /// Same as ShuffleAndAddAnimalsWithNumber, but draws from the gems array for theme 9.
     /// </summary>
     public void ShuffleAndAddAnimalsWithNumberGems()
     {

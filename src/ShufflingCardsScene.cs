@@ -445,8 +445,8 @@ public class ShufflingCardsScene : MonoBehaviour
                 turnsTimeImage.sprite = turnsSprite;
             }
 
-            // Themes 1-3 use the wizard scene, 4-6 brains, 7 the junkyard and 10-12 the zoo. Only
-            // the first round switches these, so the set stays up across rounds.
+            // Specialities 1-3 use the wizard scene, 4-6 brains, 7 the junkyard and 10-12 the zoo.
+            // Only the first round switches these, so the set stays up across rounds.
             if ((speciality == 1 )|| (speciality == 2) || (speciality == 3))
             {
                 brainsStuff.SetActive(false);
@@ -502,7 +502,7 @@ public class ShufflingCardsScene : MonoBehaviour
             }
         }
 
-        // Theme 9 replays the wizard's appearance every round, and input waits for
+        // Speciality 9 replays the wizard's appearance every round, and input waits for
         // CloseGandalfBubble.
         if (speciality == 9)
         {
@@ -571,7 +571,8 @@ public class ShufflingCardsScene : MonoBehaviour
         InstantiateCardsOneStack();
         Play();
 
-        // Themes 7 and 9 free input later from their intro callbacks, so it is not enabled here.
+        // Specialities 7 and 9 free input later from their intro callbacks, so it is not enabled
+        // here.
         if ((speciality != 7 ) && (speciality!=9 )) //Junkman
         {
            
@@ -642,9 +643,9 @@ public class ShufflingCardsScene : MonoBehaviour
                 GameObject newCard = Instantiate(cardPrefab, card.transform.position, card.transform.rotation);
 
 
-                // The parent decides what moves with the card. Themes 1, 4, 7 and 12 parent to the
-                // row so a row swap carries it, 2, 5, 8 and 11 parent to the column, and the rest
-                // parent to the spot so a single-spot swap moves it.
+                // The parent decides what moves with the card. Specialities 1, 4, 7 and 12 parent to
+                // the row so a row swap carries it, 2, 5, 8 and 11 parent to the column, and the
+                // rest parent to the spot so a single-spot swap moves it.
                 if ((speciality == 1) || (speciality == 4) || (speciality == 7) || (speciality == 12))
                 {
                     newCard.transform.SetParent(rows[row - 1].transform);
@@ -985,7 +986,7 @@ public class ShufflingCardsScene : MonoBehaviour
     }
 
     /// <summary>
-    /// Only the 20-card layout has the five cols, and the ray is drawn only for theme 2.
+    /// Only the 20-card layout has the five cols, and the ray is drawn only for speciality 2.
     /// </summary>
     private void SwitchTwoCols()
     {
@@ -1122,8 +1123,8 @@ public class ShufflingCardsScene : MonoBehaviour
                 else if (speciality == 9)
                 {
 
-                    // Theme 9 always shoots. SwitchTwoCards still skips the swap itself when both
-                    // picks land on the same spot.
+                    // Speciality 9 always shoots. SwitchTwoCards still skips the swap itself when
+                    // both picks land on the same spot.
                     ShootShotGun();
                     StartCoroutine(SwitchTwoCards(1.0f));
                  
@@ -1230,8 +1231,8 @@ public class ShufflingCardsScene : MonoBehaviour
     }
 
     /// <summary>
-    /// Swaps two single card spots. Themes 3 and 6 fire the ray at once, and the others wait for
-    /// delayTime first so the shot lands before the move.
+    /// Swaps two single card spots. Specialities 3 and 6 fire the ray at once, and the others wait
+    /// for delayTime first so the shot lands before the move.
     /// </summary>
     private IEnumerator SwitchTwoCards(float delayTime )
     {
@@ -1439,7 +1440,7 @@ public class ShufflingCardsScene : MonoBehaviour
                 gameManager.LaunchFireworks();
                 PlayerPrefs.SetInt("intro", 0);
                 StopGameMusic();
-                // Each theme has its own ending, and some reach GameEnded later through Invoke
+                // Each speciality has its own ending, and some reach GameEnded later through Invoke
                 // chains: wizard after about 17 s, junkyard after 3.5 s, zoo after 4 s.
                 if ((speciality == 1) || (speciality == 2) || (speciality == 3))
                 {
@@ -1688,8 +1689,8 @@ public class ShufflingCardsScene : MonoBehaviour
                         StartCoroutine(TurnBack(firstCard, secondCard, 1.0f));
                     }
 
-                    // The theme decides what moves after a miss. 1, 4 and 12 swap two rows, 2, 5
-                    // and 11 swap two columns, and 3 and 6 swap two single cards. 10, 11 and 12
+                    // The speciality decides what moves after a miss. 1, 4 and 12 swap two rows, 2,
+                    // 5 and 11 swap two columns, and 3 and 6 swap two single cards. 10, 11 and 12
                     // may also make the monkey throw, with a 1 in 2 chance each time.
                     if ((speciality == 1) || (speciality == 4) || ((speciality == 12)))
                     {
