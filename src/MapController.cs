@@ -59,7 +59,7 @@ public class MapController : MonoBehaviour
     public UnityAdsRewardedButton unityAds3;
     public UnityAdsRewardedButton unityAds4;
     /// <summary>
-    /// Set to 100 on each move and decremented per tick, but no shown code reads it.
+    /// Set to 100 on each move and decremented per tick, but nothing reads it.
     /// </summary>
     private int moveCounter;
     /// <summary>
@@ -351,10 +351,10 @@ public class MapController : MonoBehaviour
         {
             player.transform.position = Vector2.MoveTowards(player.transform.position, target, step);
             moveCounter--;
-            Debug.Log(Vector2.Distance(new Vector2(player.transform.position.x, player.transform.position.y), new Vector2(target.x, target.y)).ToString());
+            Debug.Log(Vector2.Distance(new Vector2(player.transform.position.x, player.transform.position.y), target).ToString());
 
             // MoveTowards never overshoots, so the 0.1 threshold is always reached.
-            if (Vector2.Distance(new Vector2(player.transform.position.x, player.transform.position.y), new Vector2(target.x, target.y)) < 0.1f)
+            if (Vector2.Distance(new Vector2(player.transform.position.x, player.transform.position.y), target) < 0.1f)
             {
                 movePlayer = false;
                 player.GetComponent<Animator>().SetBool("walk", false);

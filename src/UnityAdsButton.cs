@@ -329,7 +329,7 @@ public class UnityAdsButton : MonoBehaviour
             Advertisement.Show(zoneId, options);
         else
         {
-            terrainMapController.adBubble2.gameObject.gameObject.SetActive(true);
+            terrainMapController.adBubble2.SetActive(true);
             Invoke("HideAdBubble2", 5f);
         }
         
@@ -338,7 +338,7 @@ public class UnityAdsButton : MonoBehaviour
 
     void HideAdBubble2()
     {
-        terrainMapController.adBubble2.gameObject.gameObject.SetActive(false);
+        terrainMapController.adBubble2.SetActive(false);
         showingTimedAd = false;
         if (PlayerPrefs.GetInt("mapMusic") == 0)
             terrainMapController.music = 0;
